@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 public class BallManager : Singleton<BallManager>
 {
+    public static class GAME_STATE { public const int BALL_SPAWN = 0, ANIMATION_PLAY = 4; }
+    public static class GameState { public const int onPlay = 0, losing = 3; }
     // Digest //
     #region
 

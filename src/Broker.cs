@@ -45,6 +45,7 @@ public class Broker : MonoBehaviour
 
 	public enum g_BallKind {
 		BASE = 0,
+		NORMAL = BASE,
 		COPY,
 		BOUNCE,
 		BOUNCY_COPY,

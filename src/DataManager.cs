@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DataManager : Singleton<DataManager>
 {
+    public enum GameState { BeforeShoot = 0, Aiming = 1, Shooting = 2, GameOver = 3 }
 
     public UserData userData;
 

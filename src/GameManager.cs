@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour, SceneController.ISceneHandler
 
     public void SceneInit()
     {
-        GameObject eyecatch = STM.I.PopupEyecatch(popupParent);
+        GameObject eyecatch = STM.I.PopupEyecatch(popupParent, false);
         eyecatch.transform.localPosition = Vector3.zero;
         eyecatch.layer = LayerMask.NameToLayer("UI");
         // The banner ad starts each time the in-game scene is entered.

@@ -27,7 +27,7 @@ public class MainSceneManager : MonoBehaviour, SceneController.ISceneHandler
     // Use this for initialization
     public void SceneInit () {
         InitScreen(() => { Debug.Log("SceneInitEnd"); });
-        STM.I.PopupEyecatch(m_PopupParent.transform);
+        STM.I.PopupEyecatch(m_PopupParent.transform, false);
     }
 
     protected Coroutine m_pauseAdShowCoroutine = null;

@@ -52,7 +52,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event
 
 	public void PausePopupOk()
 	{
-		GameObject _go = STM.I.PopupOk(this, transform, "일시 정지", "CallBack", "ok_일시정지취소");
+		GameObject _go = STM.I.PopupOk(this, transform, "일시 정지", "게임이 일시 정지 되었습니다.", "CallBack", "ok_일시정지취소");
 		_go.layer = LayerMask.NameToLayer("UI");
 	}
 
@@ -189,7 +189,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event
 		// server accepts it.
 		Net_ST.I.Call_PrivateValSet(this, "nick", _nick);
 		yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, _result));
-		if (_result.IsError != NET_ERROR.SUCCESS)
+		if (_result.IsError != Net_ST.QueueObj.TYPE.NONE)
 		{
 			Debug.LogError("네트워크 에러 Check_PrivateVal_FOR_TEST: " + _result.m_netType + "[" + _result.m_msg_sand + "]");
 			// A taken nickname asks again; other errors go to the shared error handling.

@@ -266,7 +266,7 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
         Net_ST.QueueObj _result = new Net_ST.QueueObj();
         Net_ST.I.Call_MailList(this, 0, 1);
         yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, _result));
-        if(_result.IsError != Net_ST.QueueObj.E_ErrorType.NONE) {
+        if(_result.IsError != Net_ST.QueueObj.TYPE.NONE) {
             Debug.LogError(string.Concat("네트워크 에러 mList : ", _result.m_netType, "[", _result.m_msg_sand, "]"));
             StartLoad();
             yield break;
@@ -292,7 +292,7 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
                     _result = new Net_ST.QueueObj();
                     Net_ST.I.Call_MailDel(this, m_rewardMailId);
                     yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, _result));
-                    if(_result.IsError != Net_ST.QueueObj.E_ErrorType.NONE)
+                    if(_result.IsError != Net_ST.QueueObj.TYPE.NONE)
                     {
                         Debug.LogError(string.Concat("네트워크 에러 mList : ", _result.m_netType, "[", _result.m_msg_sand,
                             "]"));
@@ -337,7 +337,7 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
 
                 Net_ST.I.Call_MailList(this, 0, 1);
                 yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, _result));
-                if(_result.IsError != Net_ST.QueueObj.E_ErrorType.NONE)
+                if(_result.IsError != Net_ST.QueueObj.TYPE.NONE)
                 {
                     Debug.LogError(string.Concat("네트워크 에러 mList : ", _result.m_netType, "[", _result.m_msg_sand, "]"));
                     break;

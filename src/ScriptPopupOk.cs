@@ -27,6 +27,10 @@ public class ScriptPopupOk : MonoBehaviour
 
 	public string m_Ok_return;
 
+	public GameObject m_BtnCancel;
+
+	public string m_Cancel_return;
+
 	/// <summary>
 	/// Passes m_Ok_return by field reference to the sender's method, so the callback reads the
 	/// value stored here. The same delegate goes on the OK button and on the shadow, so tapping
@@ -90,14 +94,15 @@ public class ScriptPopupOk : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the yes delegate is attached. The no delegate is built but never added to any button,
-	/// so this popup has a single active response.
+	/// The yes delegate goes on the OK button and the no delegate on the Cancel button, each
+	/// passing its own return field.
 	/// </summary>
 	public void init_yes_no(MonoBehaviour _sender, string _Yes_method, string _Yes_return, string _No_method, string _No_return, string _title, string _text)
 	{
 		if (_sender != null && _Yes_method != null)
 		{
 			this.m_Ok_return = _Yes_return;
+			this.m_Cancel_return = _No_return;
 			EventDelegate eventDelegate = new EventDelegate(_sender, _Yes_method);
 			eventDelegate.parameters[0].obj = base.gameObject.GetComponent<ScriptPopupOk>();
 			eventDelegate.parameters[0].field = "m_Ok_return";
@@ -107,6 +112,7 @@ public class ScriptPopupOk : MonoBehaviour
 				EventDelegate eventDelegate2 = new EventDelegate(_sender, _No_method);
 				eventDelegate2.parameters[0].obj = base.gameObject.GetComponent<ScriptPopupOk>();
 				eventDelegate2.parameters[0].field = "m_Cancel_return";
+				EventDelegate.Add(this.m_BtnCancel.GetComponent<UIButton>().onClick, eventDelegate2);
 			}
 		}
 		this.m_titleLabel.GetComponent<UILabel>().text = _title;

@@ -282,7 +282,7 @@ public class ScriptPopupOption : MonoBehaviour, MonoBehaviour_Event
 				// object, which Receive_Coroutine matches against.
 				Net_ST.I.Call_SocialLink(_sander, _s_type, _s_id, false);
 				yield return base.StartCoroutine(Net_ST.I.Receive_Coroutine(_sander, _result));
-				if (_result.IsError != ErrorEvent.NONE)
+				if (_result.IsError != Net_ST.QueueObj.TYPE.NONE)
 				{
 					// The server reports that the social id already belongs to another account.
 					// The user is offered to switch to it; the payload carries type and id for the

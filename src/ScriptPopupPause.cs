@@ -234,7 +234,7 @@ public class ScriptPopupPause : MonoBehaviour, MonoBehaviour_Event
 				}
 				Net_ST.I.OfferWall_list(this, _storeType);
 				yield return base.StartCoroutine(Net_ST.I.Receive_Coroutine(this, _result));
-				if (_result.IsError != ErrorEvent.NONE)
+				if (_result.IsError != Net_ST.QueueObj.TYPE.NONE)
 				{
 					Debug.LogError("네트워크 에러 Check_List_0: " + _result.m_netType + "[" + _result.m_msg_sand + "]");
 					STM.I.Default_Event(this, base.transform, _result.m_netType, _result.m_msg_receive);

@@ -8,6 +8,7 @@ public class StarItem : FieldItem
 {
     protected override void ActiveAbility(Collider2D col)
     {
+        holder.used = true;
         Singleton<PlayerManager>.Instance.AddStar(1);
         Singleton<FieldItemManager>.Instance.CreateStarEffect(holder.transform.localPosition, 1, 1f);
         UserData userData = Singleton<DataManager>.Instance.userData;

@@ -1,0 +1,165 @@
+// Stand-in for NGUI's widgets and controls: rects, widgets, labels, sprites, panels, buttons, toggles and the
+// layout helpers. Nothing is drawn or laid out; they keep the values the scripts set and run the clicks.
+using System.Collections.Generic;
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+	[System.Serializable]
+	public class AnchorPoint
+	{
+		public Transform target;
+		public float relative;
+		public int absolute;
+	}
+
+	public AnchorPoint leftAnchor = new AnchorPoint();
+	public AnchorPoint rightAnchor = new AnchorPoint();
+	public AnchorPoint bottomAnchor = new AnchorPoint();
+	public AnchorPoint topAnchor = new AnchorPoint();
+
+	public abstract float alpha { get; set; }
+}
+
+public class UIWidget : UIRect
+{
+	public Color color = Color.white;
+	public int width = 100;
+	public int height = 100;
+	public int depth;
+
+	public override float alpha { get { return color.a; } set { color.a = value; } }
+}
+
+public class UILabel : UIWidget
+{
+	public string text = "";
+	public int fontSize = 16;
+	public void ProcessText() { }
+	public void ProcessText(bool forceUpdate, bool shouldBeVisible) { }
+}
+
+public class UIBasicSprite : UIWidget { }
+
+public class UISprite : UIBasicSprite
+{
+	public string spriteName = "";
+	public UIAtlas atlas;
+}
+
+public class UITexture : UIBasicSprite
+{
+	public Texture mainTexture;
+}
+
+public class UIAtlas : MonoBehaviour { }
+
+public class UIPanel : UIRect
+{
+	public int depth;
+	public int sortingOrder;
+	float mAlpha = 1f;
+	public override float alpha { get { return mAlpha; } set { mAlpha = value; } }
+}
+
+public class UIWidgetContainer : MonoBehaviour { }
+
+public class UIButtonColor : UIWidgetContainer
+{
+	public GameObject tweenTarget;
+	public Color hover = new Color(0.88f, 0.88f, 0.88f, 1f);
+	public Color pressed = new Color(0.7f, 0.7f, 0.7f, 1f);
+	public Color disabledColor = Color.gray;
+	Color mDefault = Color.white;
+	public Color defaultColor { get { return mDefault; } set { mDefault = value; } }
+	public void UpdateColor(bool instant) { }
+}
+
+/// <summary>OnClick runs onClick when the button is enabled.</summary>
+public class UIButton : UIButtonColor
+{
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+	bool mIsEnabled = true;
+	public bool isEnabled { get { return enabled && mIsEnabled; } set { mIsEnabled = value; } }
+
+	void OnClick()
+	{
+		if (isEnabled) EventDelegate.Execute(onClick);
+	}
+}
+
+/// <summary>OnClick runs onClick when enabled.</summary>
+public class UIEventTrigger : MonoBehaviour
+{
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	void OnClick()
+	{
+		if (enabled) EventDelegate.Execute(onClick);
+	}
+}
+
+/// <summary>A click flips value; onChange runs on each change.</summary>
+public class UIToggle : UIWidgetContainer
+{
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public bool startsActive;
+	bool mValue;
+	bool mInit;
+
+	public bool value
+	{
+		get { return mInit ? mValue : startsActive; }
+		set
+		{
+			bool old = this.value;
+			mInit = true;
+			mValue = value;
+			if (old != value) EventDelegate.Execute(onChange);
+		}
+	}
+
+	void OnClick()
+	{
+		if (enabled) value = !value;
+	}
+}
+
+/// <summary>Records the plays (playCount); there is no sound.</summary>
+public class UIPlaySound : MonoBehaviour
+{
+	public AudioClip audioClip;
+	public float volume = 1f;
+	public int playCount;
+	public void Play() { playCount++; }
+}
+
+/// <summary>No layout: the renderer is not rebuilt.</summary>
+public class UITable : UIWidgetContainer
+{
+	public void Reposition() { }
+}
+
+/// <summary>No layout: the renderer is not rebuilt.</summary>
+public class UIScrollView : MonoBehaviour
+{
+	public void ResetPosition() { }
+}
+
+/// <summary>No layout: the renderer is not rebuilt.</summary>
+public class UICenterOnChild : MonoBehaviour
+{
+	public void Recenter() { }
+}
+
+/// <summary>Text entry: keeps value and shows it on its label.</summary>
+public class UIInput : UIWidgetContainer
+{
+	public UILabel label;
+	string mValue = "";
+	public string value
+	{
+		get { return mValue; }
+		set { mValue = value ?? ""; if (label != null) label.text = mValue; }
+	}
+}

@@ -76,9 +76,10 @@ public static class Program
 				EngineHost.Step(words.Length > 1 ? int.Parse(words[1]) : 1);
 				break;
 			case "press":
-				GameObject button = Find(words[1]);
+				string name = line.Substring(words[0].Length).Trim();
+				GameObject button = Find(name);
 				if (button == null)
-					Console.WriteLine("no active object " + words[1]);
+					Console.WriteLine("no active object " + name);
 				else
 				{
 					button.SendMessage("OnClick");

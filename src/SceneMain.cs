@@ -177,7 +177,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event {
                 break;
             //
             case "ok_탈퇴한다":
-                Make_Popup(m_PopupLeaveAccount);// 계정탈퇴 ,off
+                Make_Popup(m_PopupLeaveAccount, true);// 계정탈퇴 ,off
                 break;
             //
             case "ok_문의한다":

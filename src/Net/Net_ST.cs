@@ -20,9 +20,9 @@ public class NetResult
 /// The game's network and save layer.
 /// Local store: SAVETEXT/LOADTEXT on PlayerPrefs strings (an empty value reads as the default).
 /// Connection: one TCP connection to G.BuildSettings.ServerHost:ServerPort. One message is one line
-/// of tokens separated by MSG_paser.SEP ('\\', newline and CR escaped). A request is
-/// "KIND,args..."; the server answers each request in order with "KIND,payload..." or
-/// "SERVER_MSG_xxx,payload..." and may push "SERVER_ALERT,text" at any time.
+/// of tokens separated by MSG_paser.SEP; a backslash, newline or CR in it is sent as \\, \n or \r. A request is
+/// KIND SEP args...; the server answers each request in order with KIND SEP payload... or
+/// SERVER_MSG_xxx SEP payload..., and may push SERVER_ALERT SEP text at any time.
 /// A reader thread queues the lines; Pump (NetSocket.Update, or a waiting coroutine) hands them
 /// out on the main thread.
 /// </summary>
@@ -97,30 +97,30 @@ public class Net_ST
 
 	private Net_ST()
 	{
-		m_LANG = LangCode(Application.systemLanguage.ToString());
+		m_LANG = LangCode(Application.systemLanguage);
 		m_FLAG = "flag_" + m_LANG;
 		int.TryParse(LOADTEXT(OFF + "gem", "0"), out INVEN_GEM);
 		int.TryParse(LOADTEXT(OFF + "death_stage", "0"), out death_stage);
 	}
 
-	static string LangCode(string _language)
+	static string LangCode(SystemLanguage _language)
 	{
 		switch (_language)
 		{
-			case "Korean": return "ko";
-			case "Japanese": return "ja";
-			case "Chinese":
-			case "ChineseSimplified":
-			case "ChineseTraditional": return "zh";
-			case "German": return "de";
-			case "French": return "fr";
-			case "Spanish": return "es";
-			case "Portuguese": return "pt";
-			case "Russian": return "ru";
-			case "Italian": return "it";
-			case "Thai": return "th";
-			case "Vietnamese": return "vi";
-			case "Indonesian": return "id";
+			case SystemLanguage.Korean: return "ko";
+			case SystemLanguage.Japanese: return "ja";
+			case SystemLanguage.Chinese:
+			case SystemLanguage.ChineseSimplified:
+			case SystemLanguage.ChineseTraditional: return "zh";
+			case SystemLanguage.German: return "de";
+			case SystemLanguage.French: return "fr";
+			case SystemLanguage.Spanish: return "es";
+			case SystemLanguage.Portuguese: return "pt";
+			case SystemLanguage.Russian: return "ru";
+			case SystemLanguage.Italian: return "it";
+			case SystemLanguage.Thai: return "th";
+			case SystemLanguage.Vietnamese: return "vi";
+			case SystemLanguage.Indonesian: return "id";
 			default: return "en";
 		}
 	}
@@ -275,7 +275,6 @@ public class Net_ST
 				Exit();
 			}
 		}
-		m_lastFailed = q;
 		Finish(q, QueueObj.TYPE.DISCONNECTED, _type, string.Empty, 0);
 		return q;
 	}
@@ -369,6 +368,7 @@ public class Net_ST
 	void Finish(Request _q, QueueObj.TYPE _error, MSG_TYPE _type, string _text, int _start)
 	{
 		_q.done = true;
+		if (_error == QueueObj.TYPE.DISCONNECTED && _q.waiter == null) m_lastFailed = _q;
 		if (_q.waiter != null)
 		{
 			_q.waiter.IsError = _error;

@@ -11,6 +11,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 
@@ -45,6 +47,7 @@ namespace GameServer
 			public Account account;
 		}
 
+		static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		readonly object m_lock = new object();
 		readonly JsonNode m_data;
 		readonly Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
@@ -68,7 +71,7 @@ namespace GameServer
 				if (!File.Exists(dataPath))
 					dataPath = Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "server-data.json");
 			}
-			m_data = JsonNode.Parse(File.ReadAllText(dataPath));
+			m_data = JsonNode.Parse(File.ReadAllText(dataPath), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
 			foreach (KeyValuePair<string, JsonNode> rank in m_data["rank"].AsObject())
 			{
 				if (rank.Value["reset_day"] != null) m_nextReset[rank.Key] = NextReset(rank.Value, DateTime.Now);
@@ -244,9 +247,9 @@ namespace GameServer
 				case "RANK_INFO":
 					return RankInfo(arg(1));
 				case "PAKAGE_DB":
-					return new[] { type, "db", m_data["packages"].ToJsonString() };
+					return new[] { type, "db", m_data["packages"].ToJsonString(Json) };
 				case "INVEN_DB":
-					return new[] { type, "ok", m_data["items"].ToJsonString() };
+					return new[] { type, "ok", m_data["items"].ToJsonString(Json) };
 				case "OFFERWALL_VER":
 					return new[] { type, "ok", (string)m_data["offerwall"]["version"] };
 				case "OFFERWALL_LIST":
@@ -331,7 +334,7 @@ namespace GameServer
 		{
 			JsonArray list = new JsonArray();
 			foreach (KeyValuePair<int, int> item in a.items) list.Add(new JsonObject { ["id"] = item.Key, ["count"] = item.Value });
-			return new JsonObject { ["item_list"] = list }.ToJsonString();
+			return new JsonObject { ["item_list"] = list }.ToJsonString(Json);
 		}
 
 		// Items are bought by their uid with the first currency they have a price in.

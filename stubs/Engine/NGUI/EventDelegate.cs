@@ -43,7 +43,6 @@ public class EventDelegate
 	[SerializeField] string mMethodName;
 	[SerializeField] Parameter[] mParameters;
 	Callback mCallback;
-	public bool oneShot;
 
 	public EventDelegate() { }
 
@@ -106,42 +105,23 @@ public class EventDelegate
 		return true;
 	}
 
-	public override string ToString() { return mCallback != null ? "callback" : (mTarget == null ? "null" : mTarget.GetType().Name) + "/" + mMethodName; }
-
-	/// <summary>Runs every delegate of the list in order; one-shot delegates are removed.</summary>
+	/// <summary>Runs every delegate of the list in order.</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
 		for (int i = 0; i < list.Count; i++)
-		{
-			EventDelegate d = list[i];
-			if (d == null) continue;
-			d.Execute();
-			if (d.oneShot && i < list.Count && list[i] == d) { list.RemoveAt(i); i--; }
-		}
+			if (list[i] != null) list[i].Execute();
 	}
 
-	public static bool IsValid(List<EventDelegate> list)
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
-		if (list != null) foreach (EventDelegate d in list) if (d != null && d.isValid) return true;
-		return false;
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-	{
-		EventDelegate d = new EventDelegate(callback) { oneShot = oneShot };
+		EventDelegate d = new EventDelegate(callback);
 		list.Add(d);
 		return d;
 	}
-	public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+	public static void Add(List<EventDelegate> list, EventDelegate ev)
 	{
-		if (list == null || ev == null || list.Contains(ev)) return;
-		ev.oneShot = oneShot;
-		list.Add(ev);
+		if (list != null && ev != null && !list.Contains(ev)) list.Add(ev);
 	}
 	public static void Set(List<EventDelegate> list, EventDelegate ev) { list.Clear(); Add(list, ev); }
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback) { list.Clear(); return Add(list, callback); }
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev) { return list != null && list.Remove(ev); }
 }

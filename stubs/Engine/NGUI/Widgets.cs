@@ -57,7 +57,6 @@ public class UIAtlas : MonoBehaviour { }
 public class UIPanel : UIRect
 {
 	public int depth;
-	public int sortingOrder;
 	float mAlpha = 1f;
 	public override float alpha { get { return mAlpha; } set { mAlpha = value; } }
 }
@@ -66,10 +65,8 @@ public class UIWidgetContainer : MonoBehaviour { }
 
 public class UIButtonColor : UIWidgetContainer
 {
-	public GameObject tweenTarget;
 	public Color hover = new Color(0.88f, 0.88f, 0.88f, 1f);
 	public Color pressed = new Color(0.7f, 0.7f, 0.7f, 1f);
-	public Color disabledColor = Color.gray;
 	Color mDefault = Color.white;
 	public Color defaultColor { get { return mDefault; } set { mDefault = value; } }
 	public void UpdateColor(bool instant) { }
@@ -103,19 +100,16 @@ public class UIEventTrigger : MonoBehaviour
 public class UIToggle : UIWidgetContainer
 {
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public bool startsActive;
 	bool mValue;
-	bool mInit;
 
 	public bool value
 	{
-		get { return mInit ? mValue : startsActive; }
+		get { return mValue; }
 		set
 		{
-			bool old = this.value;
-			mInit = true;
+			if (mValue == value) return;
 			mValue = value;
-			if (old != value) EventDelegate.Execute(onChange);
+			EventDelegate.Execute(onChange);
 		}
 	}
 
@@ -129,7 +123,6 @@ public class UIToggle : UIWidgetContainer
 public class UIPlaySound : MonoBehaviour
 {
 	public AudioClip audioClip;
-	public float volume = 1f;
 	public int playCount;
 	public void Play() { playCount++; }
 }
@@ -147,10 +140,7 @@ public class UIScrollView : MonoBehaviour
 }
 
 /// <summary>No layout: the renderer is not rebuilt.</summary>
-public class UICenterOnChild : MonoBehaviour
-{
-	public void Recenter() { }
-}
+public class UICenterOnChild : MonoBehaviour { }
 
 /// <summary>Text entry: keeps value and shows it on its label.</summary>
 public class UIInput : UIWidgetContainer

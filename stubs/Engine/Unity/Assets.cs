@@ -38,7 +38,6 @@ namespace UnityEngine
 		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; set; } = "";
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text ?? ""); } }
 	}
 
 	/// <summary>A clip with no samples; length is 0.5 s.</summary>
@@ -53,16 +52,12 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
-		public bool mute;
-		public bool playOnAwake = true;
 		public int playCount;
 		bool playing;
 
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = true; playCount++; }
-		public void PlayOneShot(AudioClip c) { playCount++; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
 	}
 
 	public class Renderer : Component
@@ -78,8 +73,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -89,9 +82,6 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public TextAnchor anchor;
-		public Color color = Color.white;
-		public int fontSize;
-		public float characterSize = 1f;
 	}
 
 	public class GUITexture : Behaviour { }
@@ -105,7 +95,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public bool orthographic = true;
 		public Color backgroundColor = Color.black;
-		public float depth;
 
 		/// <summary>The active camera tagged "MainCamera", else the first active camera.</summary>
 		public static Camera main

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 		internal static void Write(string line)
 		{
-			Log.Add(line);
+			lock (Log) Log.Add(line);
 			if (OnLog != null) OnLog(line);
 		}
 
@@ -35,7 +35,7 @@ namespace UnityEngine
 			fixedTime = 0f;
 			Input.Reset();
 			Random.InitState(12345);
-			Log.Clear();
+			lock (Log) Log.Clear();
 			OpenedUrls.Clear();
 			QuitRequested = false;
 		}

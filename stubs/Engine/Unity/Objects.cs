@@ -29,16 +29,12 @@ namespace UnityEngine
 
 		/// <summary>Takes effect at the end of the frame (at once outside EngineHost.Step).</summary>
 		public static void Destroy(Object obj) { Runtime.Destroy(obj); }
-		public static void Destroy(Object obj, float t) { Runtime.Destroy(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Runtime.Instantiate(original, null, false); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Runtime.Instantiate(original, parent, false); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
 		{
 			return (T)Runtime.Instantiate(original, parent, worldPositionStays);
 		}
-		public static Object Instantiate(Object original) { return Runtime.Instantiate(original, null, false); }
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
@@ -102,7 +98,6 @@ namespace UnityEngine
 
 		internal void SetActiveQuiet(bool value) { mActive = value; }
 
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) { return Runtime.AddComponent(this, type); }
@@ -142,37 +137,16 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children.ToArray())
 				Collect(child.gameObject, includeInactive, list);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = mTransform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy)
-				{
-					T c = t.gameObject.GetComponent<T>();
-					if (c != null) return c;
-				}
-			return default(T);
-		}
 
 		/// <summary>Calls the method, public or not, on every component of this object.</summary>
 		public void SendMessage(string methodName) { Runtime.SendMessage(this, methodName, null, false); }
 		public void SendMessage(string methodName, object value) { Runtime.SendMessage(this, methodName, value, true); }
-		public void BroadcastMessage(string methodName)
-		{
-			foreach (Transform t in mTransform.children.ToArray()) t.gameObject.BroadcastMessage(methodName);
-			SendMessage(methodName);
-		}
 
 		/// <summary>The first active scene object with that name (depth-first, roots in order).</summary>
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Runtime.SceneObjects(false))
 				if (go.name == name) return go;
-			return null;
-		}
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in Runtime.SceneObjects(false))
-				if (go.tag == tag) return go;
 			return null;
 		}
 	}
@@ -185,7 +159,6 @@ namespace UnityEngine
 		public Transform transform { get { return mGameObject == null ? null : mGameObject.transform; } }
 		public override string name { get { return mGameObject == null ? "" : mGameObject.name; } set { if (mGameObject != null) mGameObject.name = value; } }
 		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
-		public bool CompareTag(string t) { return mGameObject.tag == t; }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
@@ -194,10 +167,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
-		public void BroadcastMessage(string methodName) { mGameObject.BroadcastMessage(methodName); }
 	}
 
 	public class Behaviour : Component

@@ -20,9 +20,6 @@ namespace UnityEngine
 		public void AddForce(Vector2 force) { mVelocity += force / mass * Time.fixedDeltaTime; asleep = false; }
 		public void Sleep() { asleep = true; mVelocity = Vector2.zero; }
 		public void WakeUp() { asleep = false; }
-		public bool IsSleeping() { return asleep; }
-		public bool IsAwake() { return !asleep; }
-		public Vector2 position { get { return transform.position; } }
 	}
 
 	public class Collider : Component
@@ -74,7 +71,6 @@ namespace UnityEngine
 		public Collider2D otherCollider { get; internal set; }
 		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit2D
@@ -84,24 +80,14 @@ namespace UnityEngine
 		public float distance { get; internal set; }
 		public Vector2 normal { get; internal set; }
 		public Vector2 point { get; internal set; }
-		public Vector2 centroid { get; internal set; }
 	}
 
+	/// <summary>Layers: Default 0, TransparentFX 1, Ignore Raycast 2, Water 4, UI 5, Wall 8; -1 for other names.</summary>
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Wall" };
-		public int value;
 
-		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName) is int i && i >= 0 && layerName != "" ? i : -1; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName); }
 	}
 
 	/// <summary>
@@ -244,13 +230,9 @@ namespace UnityEngine
 				if (!Sweep(origin, radius, dir, col, out t, out n) || t > distance || t >= bestT) continue;
 				bestT = t;
 				Vector2 centroid = origin + dir * t;
-				best = new RaycastHit2D { collider = col, distance = t, normal = n, centroid = centroid, point = centroid - n * radius };
+				best = new RaycastHit2D { collider = col, distance = t, normal = n, point = centroid - n * radius };
 			}
 			return best;
-		}
-		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance)
-		{
-			return CircleCast(origin, radius, direction, distance, ~0);
 		}
 
 		static bool Sweep(Vector2 o, float r, Vector2 d, Collider2D col, out float t, out Vector2 n)

@@ -28,12 +28,9 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
 		public static string persistentDataPath { get { return mPersistent; } set { mPersistent = value; } }
 		public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static string version = "1.0";
 
 		/// <summary>Recorded in EngineHost.OpenedUrls.</summary>
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }
@@ -48,8 +45,6 @@ namespace UnityEngine
 		public static void Log(object message) { EngineHost.Write(Convert.ToString(message)); }
 		public static void LogWarning(object message) { EngineHost.Write("Warning: " + message); }
 		public static void LogError(object message) { EngineHost.Write("Error: " + message); }
-		public static void LogException(Exception e) { Runtime.LogException(e); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 	}
 
 	public static class Time
@@ -58,7 +53,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
@@ -82,7 +76,6 @@ namespace UnityEngine
 	{
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
-		public int fingerId { get; set; }
 	}
 
 	/// <summary>Set by EngineHost.SetPointer/PressKey; edges last one frame. Touch 0 follows the pointer while pressed.</summary>
@@ -105,8 +98,6 @@ namespace UnityEngine
 		}
 		public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool anyKeyDown { get { return keys.Count > 0 || down; } }
 
 		internal static void BeginFrame()
 		{
@@ -122,7 +113,6 @@ namespace UnityEngine
 		public static int width = 720;
 		public static int height = 1280;
 		public static int sleepTimeout;
-		public static float dpi = 320f;
 	}
 
 	public static class SleepTimeout
@@ -135,7 +125,6 @@ namespace UnityEngine
 	{
 		public static string deviceModel = "Stand-in Device";
 		public static string operatingSystem = "Android OS (stand-in)";
-		public static string deviceUniqueIdentifier = "standin-device-0001";
 	}
 
 	/// <summary>Kept in memory and written to persistentDataPath/PlayerPrefs.json on each change; reloaded when that path changes.</summary>
@@ -259,7 +248,6 @@ namespace UnityEngine
 			return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
 		}
 		public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
-		public static void FromJsonOverwrite(string json, object target) { JsonConvert.PopulateObject(json, target, settings); }
 	}
 
 	/// <summary>
@@ -282,7 +270,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public override bool keepWaiting { get { return false; } }
 		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text
@@ -309,7 +296,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool IsValid() { return !string.IsNullOrEmpty(name); }
 	}
 
 	/// <summary>Scenes are builders registered with EngineHost.RegisterScene.</summary>

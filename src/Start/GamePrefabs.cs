@@ -322,7 +322,7 @@ public static partial class GameStart
 			GameObject go = Toggle("Tab " + tab, root, tab == 1 ? "ITEMS" : "PACKAGES");
 			On(go.GetComponent<UIToggle>().onChange, s, "ToggleChange", go);
 		}
-		s.m_Price_Gems = Labels(5, i => Label("Label_Price", Button("ShopDetail_Cash_Buy_Gem_" + i, root, s, "ShopDetail_Cash_Buy_Gem_" + i, s_gemPacks[i] + " GEMS"), string.Empty));
+		s.m_Price_Gems = Many(5, i => Label("Label_Price", Button("ShopDetail_Cash_Buy_Gem_" + i, root, s, "ShopDetail_Cash_Buy_Gem_" + i, s_gemPacks[i] + " GEMS"), string.Empty));
 		Button("ShopDetail_Cash_Remove_AD", root, s, "ShopDetail_Cash_Remove_AD", "REMOVE ADS");
 		s.m_Restore_button = Button("Show_Restore", root, s, "Show_Restore", "RESTORE");
 		s.m_videoAdButton = Button("Show_VideoAd", root, s, "Show_VideoAd", "FREE GEMS (VIDEO)");
@@ -351,7 +351,7 @@ public static partial class GameStart
 		P["Cap"] = Renderer("Cap", (GameObject)null).gameObject;
 
 		GameObject holder = P["BlockHolder"] = Obj("BlockHolder", (Transform)null, typeof(BlockHolder));
-		holder.GetComponent<BlockHolder>().gloodLabel = Text(Obj("Label", holder), "0");
+		holder.GetComponent<BlockHolder>().gloodLabel = Text(Obj("Count", holder), "0");
 		P["Block"] = Block("Block", typeof(Block));
 		P["TriBlock"] = Block("TriBlock", typeof(TriBlock));
 

@@ -17,13 +17,21 @@ public sealed class World : IDisposable
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "brick-tests", Guid.NewGuid().ToString("N"));
 	public GameServer.Server Server;
 	int m_port;
+	bool m_shared;
 	SystemLanguage m_lang;
 
-	public World(bool online = false, SystemLanguage lang = SystemLanguage.English)
+	/// <summary>A new install; serverOf: a second device on that world's server.</summary>
+	public World(bool online = false, SystemLanguage lang = SystemLanguage.English, World serverOf = null)
 	{
 		Directory.CreateDirectory(Data);
 		m_lang = lang;
-		if (online)
+		PlatformManager.LocalPlayerId = "local_player";
+		if (serverOf != null)
+		{
+			m_port = serverOf.m_port;
+			m_shared = true;
+		}
+		else if (online)
 		{
 			Server = new GameServer.Server();
 			m_port = Server.Start(0);
@@ -120,6 +128,30 @@ public sealed class World : IDisposable
 		Assert.Fail("READY_TOUCH not reached:\n" + Screen);
 	}
 
+	/// <summary>From the menu, START, then waits for the round to be ready to aim.</summary>
+	public void InGame()
+	{
+		ToReady();
+		Press("Show_Tutorial");
+		Until(() => SceneController.GetInstance().CurrentScene == SceneController.SceneList.InGame
+			&& BallManager.Instance.gameState == (int)DataManager.GameState.BeforeShoot && BlockManager.Instance.stage > 0, 1200, "round ready");
+	}
+
+	/// <summary>Drags from inside the aim band toward (x, y) and lets go.</summary>
+	public void Shoot(float x = 100, float y = 900)
+	{
+		EngineHost.Drag(new Vector2(360, 400), new Vector2(x, y));
+		Step();
+	}
+
+	/// <summary>Shoots and waits for the next turn's wave.</summary>
+	public void PlayTurn()
+	{
+		int stage = BlockManager.Instance.stage;
+		Shoot();
+		Until(() => BlockManager.Instance.stage > stage && BallManager.Instance.gameState == (int)DataManager.GameState.BeforeShoot, 6000, "next turn");
+	}
+
 	public void Back() { EngineHost.PressKey(KeyCode.Escape); Step(3); }
 
 	public string Screen { get { return EngineHost.ScreenText(); } }
@@ -133,6 +165,6 @@ public sealed class World : IDisposable
 	{
 		EngineHost.Reset();
 		Net_ST.I.Exit();
-		if (Server != null) Server.Stop();
+		if (Server != null && !m_shared) Server.Stop();
 	}
 }

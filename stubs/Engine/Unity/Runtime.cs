@@ -179,6 +179,8 @@ namespace UnityEngine
 			foreach (GameObject g in Subtree(go, true))
 				foreach (Component c in g.components.ToArray())
 				{
+					// A body taken out of the simulation comes back at rest.
+					if (!active && c is Rigidbody2D) ((Rigidbody2D)c).velocity = Vector2.zero;
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb == null || mb.destroyed || g.activeInHierarchy != active) continue;
 					if (active)

@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rules and error paths the jobs rest on.</summary>
+public class RuleTests
+{
+	[Fact]
+	public void OfflineTheMenuUsesTheLocalDataAndHidesTheServerScreens()
+	{
+		using (var w = new World())
+		{
+			w.ToReady();
+			bool saved = false;
+			w.Menu.StartCoroutine(Net_ST.I.OFF_Save(new Dictionary<string, string> { { "gem", "42" }, { "nick", "Local" } }, () => saved = true));
+			Assert.True(saved);
+			w.Restart();
+			w.ToReady();
+			Assert.Equal(42, Net_ST.I.INVEN_GEM);
+			Assert.Equal("Local", STD.I.m_myNick);
+			w.Press("Show_Shop");
+			w.Press("Show_Ranking");
+			Assert.Equal(0, w.MenuPopups);
+		}
+	}
+
+	[Fact]
+	public void LosingTheServerMidFlowFallsBackToTheOfflineData()
+	{
+		using (var w = new World(online: true))
+		{
+			w.Until(() => w.TopPopup != null && w.TopPopup.name.StartsWith("PopupBigBanner"), 600, "notice");
+			w.Server.Stop();
+			w.ToReady();
+			Assert.False(Net_ST.I.IsConnect());
+		}
+	}
+
+	[Fact]
+	public void ATakenOrForbiddenNicknameIsAskedForAgain()
+	{
+		using (var a = new World(online: true))
+		{
+			a.ToReady();
+			a.Press("Show_Ranking");
+			a.Step(30);
+			a.Find("Input").GetComponent<UIInput>().value = "Robin";
+			a.Press("BtnOk");
+			a.Until(() => STD.I.m_myNick == "Robin", 600, "first nick");
+			using (var b = new World(serverOf: a))
+			{
+				PlatformManager.LocalPlayerId = "another_player";
+				b.ToReady();
+				b.Press("Show_Ranking");
+				foreach (string nick in new[] { "Robin", "admin", "x" })
+				{
+					b.Step(60);
+					b.Find("Input").GetComponent<UIInput>().value = nick;
+					b.Press("BtnOk");
+					b.Step(60);
+					Assert.Equal("", STD.I.m_myNick);
+					Assert.Equal(1, b.MenuPopups);
+				}
+			}
+		}
+	}
+
+	[Fact]
+	public void AGemPackIsRefusedUnpaidAndAFailedVideoGrantsNothing()
+	{
+		using (var w = new World(online: true))
+		{
+			w.ToReady();
+			w.Press("Show_Shop");
+			w.Step(30);
+			int gems = Net_ST.I.INVEN_GEM;
+			w.Press("ShopDetail_Cash_Buy_Gem_0");
+			RewardAdManager.NextShowFails = true;
+			w.Press("Show_VideoAd");
+			w.Step(120);
+			Assert.Equal(gems, Net_ST.I.INVEN_GEM);
+			w.Press("Show_VideoAd");
+			w.Until(() => Net_ST.I.INVEN_GEM == gems + 15, 600, "15 gems");
+		}
+	}
+
+	[Fact]
+	public void AboveFiftyBallsEachOfTheFiftyCarriesPower()
+	{
+		using (var w = new World())
+		{
+			w.InGame();
+			Net_ST.I.SAVETEXT("Stage", "80");
+			w.Restart();
+			w.InGame();
+			int count = BallManager.Instance.BallIngre;
+			Assert.True(count > 50);
+			w.Shoot();
+			w.Until(() => BallManager.Instance.balls.Count(b => b.gameObject.activeSelf) == 50 && w.Get<TextMesh>("IngreLabel").text == "x0", 1200, "volley fired");
+			Assert.Equal(count, BallManager.Instance.balls.Sum(b => b.power));
+		}
+	}
+
+	[Fact]
+	public void AShotCutShortIsFiredAgainAfterARestart()
+	{
+		using (var w = new World())
+		{
+			w.InGame();
+			w.Shoot();
+			w.Step(10);
+			Assert.Equal((int)DataManager.GameState.Shooting, BallManager.Instance.gameState);
+			w.Restart();
+			w.ToReady();
+			w.Press("Show_Tutorial");
+			w.Until(() => BallManager.Instance.balls != null && BallManager.Instance.balls.Any(b => b.gameObject.activeSelf && b.ownBody.velocity != Vector2.zero), 600, "volley fired again");
+		}
+	}
+}

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,91 +5,20 @@ using UnityEngine;
 /// links) and stops the prompt for good; closing it any way calls the sender's method with the
 /// return string.
 /// </summary>
-public class ScriptPopupFiveStar : MonoBehaviour
+public class ScriptPopupFiveStar : ScriptPopupClosing
 {
-	public enum UI_STATE
-	{
-		CREATED,
-		READY_TOUCH,
-		CLOSE_ANI,
-		CLOSED
-	}
-
-	public ScriptPopupFiveStar.UI_STATE m_UI_SATATE = ScriptPopupFiveStar.UI_STATE.CREATED;
-
-	public GameObject m_sprite_shadow;
-
-	public string m_Callback_return = string.Empty;
-
-	private EventDelegate m_Callback_Btn;
-
-	public void Init_Callback(MonoBehaviour _sender, string _method, string _return)
-	{
-		if (_sender != null && _method != null)
-		{
-			this.m_Callback_return = _return;
-			this.m_Callback_Btn = new EventDelegate(_sender, _method);
-			this.m_Callback_Btn.parameters[0].obj = base.gameObject.GetComponent<ScriptPopupFiveStar>();
-			this.m_Callback_Btn.parameters[0].field = "m_Callback_return";
-		}
-	}
-
-	private void Start()
-	{
-		this.m_UI_SATATE = ScriptPopupFiveStar.UI_STATE.CREATED;
-	}
-
-	private void Update()
-	{
-		if (this.m_UI_SATATE == ScriptPopupFiveStar.UI_STATE.CREATED && !this.m_sprite_shadow.GetComponent<TweenAlpha>().isActiveAndEnabled)
-		{
-			this.m_UI_SATATE = ScriptPopupFiveStar.UI_STATE.READY_TOUCH;
-		}
-		if (this.m_UI_SATATE == ScriptPopupFiveStar.UI_STATE.READY_TOUCH && STM.I.Is_PRESS_BACK(this))
-		{
-			this.Close();
-		}
-	}
-
 	/// <summary>
 	/// iPhone gets the App Store page, every other platform the Play Store page. The stored "end"
 	/// makes SceneMain.Show_FiveStar skip the prompt from then on.
 	/// </summary>
 	public void Click_Rate()
 	{
-		if (this.m_UI_SATATE != ScriptPopupFiveStar.UI_STATE.READY_TOUCH)
+		if (this.m_UI_SATATE != ScriptPopupClosing.UI_STATE.READY_TOUCH)
 		{
 			return;
 		}
 		Application.OpenURL((Application.platform == RuntimePlatform.IPhonePlayer) ? GlobalDefines.g_AppleShopLink : GlobalDefines.g_GoogleShopLink);
 		Net_ST.I.SAVETEXT("FIVE_STAR_VIEW", "end");
 		this.Close();
-	}
-
-	/// <summary>
-	/// Calls back once, when the close starts.
-	/// </summary>
-	public void Close()
-	{
-		if (this.m_UI_SATATE != ScriptPopupFiveStar.UI_STATE.READY_TOUCH)
-		{
-			return;
-		}
-		this.m_UI_SATATE = ScriptPopupFiveStar.UI_STATE.CLOSE_ANI;
-		base.GetComponent<UIPlayTween>().Play(true);
-		if (this.m_Callback_Btn != null)
-		{
-			this.m_Callback_Btn.Execute();
-		}
-		Debug.Log("별점평가팝업 닫기 요청");
-	}
-
-	public void Closed()
-	{
-		if (this.m_sprite_shadow.GetComponent<UISprite>().alpha < 0.1f)
-		{
-			this.m_UI_SATATE = ScriptPopupFiveStar.UI_STATE.CLOSED;
-			UnityEngine.Object.Destroy(base.gameObject);
-		}
 	}
 }

@@ -8,25 +8,13 @@ using UnityEngine;
 /// package's name, its contents (each non-zero buy_gem, buy_gold, buy_heart) and its price, taken
 /// as the shop row takes it: the first non-zero of buy_gem, buy_gold, buy_heart.
 /// </summary>
-public class ScriptPopupShopDetail : MonoBehaviour
+public class ScriptPopupShopDetail : ScriptPopupClosing
 {
-	public enum UI_STATE
-	{
-		CREATED,
-		READY_TOUCH,
-		CLOSE_ANI,
-		CLOSED
-	}
-
-	public ScriptPopupShopDetail.UI_STATE m_UI_SATATE = ScriptPopupShopDetail.UI_STATE.CREATED;
-
 	public GameObject m_nameLabel;
 
 	public GameObject m_contentsLabel;
 
 	public GameObject m_priceLabel;
-
-	public GameObject m_sprite_shadow;
 
 	/// <summary>
 	/// _parent and _priceDb are not read; the package row holds everything shown.
@@ -49,42 +37,5 @@ public class ScriptPopupShopDetail : MonoBehaviour
 		this.m_nameLabel.GetComponent<UILabel>().text = (string)_package["name"];
 		this.m_contentsLabel.GetComponent<UILabel>().text = contents;
 		this.m_priceLabel.GetComponent<UILabel>().text = price.ToString();
-	}
-
-	private void Start()
-	{
-		this.m_UI_SATATE = ScriptPopupShopDetail.UI_STATE.CREATED;
-	}
-
-	private void Update()
-	{
-		if (this.m_UI_SATATE == ScriptPopupShopDetail.UI_STATE.CREATED && !this.m_sprite_shadow.GetComponent<TweenAlpha>().isActiveAndEnabled)
-		{
-			this.m_UI_SATATE = ScriptPopupShopDetail.UI_STATE.READY_TOUCH;
-		}
-		if (this.m_UI_SATATE == ScriptPopupShopDetail.UI_STATE.READY_TOUCH && STM.I.Is_PRESS_BACK(this))
-		{
-			this.Close();
-		}
-	}
-
-	public void Close()
-	{
-		if (this.m_UI_SATATE != ScriptPopupShopDetail.UI_STATE.READY_TOUCH)
-		{
-			return;
-		}
-		this.m_UI_SATATE = ScriptPopupShopDetail.UI_STATE.CLOSE_ANI;
-		base.GetComponent<UIPlayTween>().Play(true);
-		Debug.Log("패키지상세 닫기 요청");
-	}
-
-	public void Closed()
-	{
-		if (this.m_sprite_shadow.GetComponent<UISprite>().alpha < 0.1f)
-		{
-			this.m_UI_SATATE = ScriptPopupShopDetail.UI_STATE.CLOSED;
-			UnityEngine.Object.Destroy(base.gameObject);
-		}
 	}
 }

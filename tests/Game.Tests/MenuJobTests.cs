@@ -46,7 +46,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void M3_M4_OptionsSaveTheMusicToggleAndReschedule28Reminders()
+	public void M3_OptionsShowTheVersionAndSaveTheMusicToggle()
 	{
 		using (var w = Ready(false))
 		{
@@ -54,7 +54,18 @@ public class MenuJobTests
 			w.Step(30);
 			Assert.StartsWith("Ver.", w.Get<UILabel>("Label_Version").text);
 			w.Press("Button_BGM");
+			Assert.False(STD.I.OPTION_BGM);
 			Assert.Equal("false", Net_ST.I.LOADTEXT("OPTION_BGM", ""));
+		}
+	}
+
+	[Fact]
+	public void M4_NotificationToggleSchedules28RemindersOrNone()
+	{
+		using (var w = Ready(false))
+		{
+			w.Press("Show_Option");
+			w.Step(30);
 			w.Press("Button_NOTI");
 			Assert.Empty(NotificationManager.Scheduled);
 			w.Press("Button_NOTI");
@@ -71,21 +82,36 @@ public class MenuJobTests
 			Assert.Equal("광고 보상", STM.I.Trans("광고 보상"));
 	}
 
+	static void SetNick(World w, string nick)
+	{
+		w.Press("Show_Ranking");
+		w.Until(() => w.Find("Input") != null, 600, "nickname popup");
+		w.Step(30);
+		w.Find("Input").GetComponent<UIInput>().value = nick;
+		w.Press("BtnOk");
+	}
+
 	[Fact]
-	public void M6_M7_NicknameThenRankingShowsTheSavedScoreWithItsRank()
+	public void M6_NicknameIsAskedForBeforeTheRanking()
+	{
+		using (var w = Ready())
+		{
+			SetNick(w, "Robin");
+			w.Until(() => w.Find("Tab_Weekly") != null, 600, "ranking");
+			Assert.Equal("Robin", STD.I.m_myNick);
+		}
+	}
+
+	[Fact]
+	public void M7_RankingShowsTheSavedScoreWithItsRank()
 	{
 		using (var w = Ready())
 		{
 			bool saved = false;
 			w.Menu.StartCoroutine(Net_ST.I.OFF_Save(new Dictionary<string, string> { { "score_week", "77" } }, () => saved = true));
-			Until(w, () => saved, "score saved");
-			w.Press("Show_Ranking");
-			Until(w, () => w.Find("Input") != null, "nickname popup");
-			w.Step(30);
-			w.Find("Input").GetComponent<UIInput>().value = "Robin";
-			w.Press("BtnOk");
-			Until(w, () => w.Screen.Contains("Robin") && w.Screen.Contains("77"), "ranking row");
-			Assert.Equal("Robin", STD.I.m_myNick);
+			w.Until(() => saved, 600, "score saved");
+			SetNick(w, "Robin");
+			w.Until(() => w.Get<UILabel>("Label_MyPoint").text == "77" && w.Get<UILabel>("Label_MyRank").text == "1", 600, "my rank row");
 		}
 	}
 

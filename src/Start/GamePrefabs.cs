@@ -42,10 +42,10 @@ public static partial class GameStart
 
 		Resource("PopupOk", OkPopup("PopupOk", string.Empty, false));
 		Resource("PopupYesNo", OkPopup("PopupYesNo", string.Empty, true));
-		Resource("PopupPause", PausePopup("PopupPause"));
-		Resource("PopupPause_hasMain", PausePopup("PopupPause_hasMain"));
+		Resource("PopupPause", PausePopup<ScriptPopupPause>("PopupPause", "HOME", "RESUME"));
+		Resource("PopupPause_hasMain", PausePopup<ScriptPopupPause>("PopupPause_hasMain", "HOME", "RESUME"));
 		Resource("PopupRanking_Detail", RankingDetailPopup());
-		Resource("PopupExit", ExitPopup());
+		Resource("PopupExit", PausePopup<ScriptPopupExit>("PopupExit", "OK", "CANCEL"));
 		Resource("PopupText", TextPopup());
 		ScriptPopupEyeCatch eye = Obj("PopupEyeCatch", (Transform)null, typeof(UIPanel), typeof(ScriptPopupEyeCatch)).GetComponent<ScriptPopupEyeCatch>();
 		eye.m_sprite_cover = Sprite("Cover", eye.gameObject).gameObject;
@@ -114,19 +114,6 @@ public static partial class GameStart
 		return s.gameObject;
 	}
 
-	/// <summary>ScriptPopupExit: OK, cancel and close; the recommended-games form shows the OK only.</summary>
-	static GameObject ExitPopup()
-	{
-		ScriptPopupExit s = Popup<ScriptPopupExit>("PopupExit");
-		GameObject root = s.gameObject;
-		s.m_titleLabel = Label("Label_Title", root, string.Empty).gameObject;
-		s.m_textLabel = Label("Label_Text", root, string.Empty).gameObject;
-		s.m_BtnOk = Button("BtnOk", root, s, "Close", "OK");
-		s.m_BtnCancel = Button("BtnCancel", root, s, "Close", "CANCEL");
-		s.m_BtnClose = Button("BtnClose", root, s, "Close", "X");
-		return root;
-	}
-
 	/// <summary>ScriptPopupText: title, hint, the input ("Input") and OK / cancel.</summary>
 	static GameObject TextPopup()
 	{
@@ -141,16 +128,16 @@ public static partial class GameStart
 		return root;
 	}
 
-	/// <summary>ScriptPopupPause: OK (home), cancel (resume), close, and the other-apps list.</summary>
-	static GameObject PausePopup(string name)
+	/// <summary>ScriptPopupPause (and ScriptPopupExit): OK, cancel, close, and the other-apps list.</summary>
+	static GameObject PausePopup<T>(string name, string ok, string cancel) where T : ScriptPopupPause
 	{
-		ScriptPopupPause s = Popup<ScriptPopupPause>(name);
+		T s = Popup<T>(name);
 		GameObject root = s.gameObject;
 		s.m_frame = Sprite("Frame", root);
 		s.m_titleLabel = Label("Label_Title", root, string.Empty).gameObject;
 		s.m_textLabel = Label("Label_Text", root, string.Empty).gameObject;
-		s.m_BtnOk = Button("BtnOk", root, s, "Close", "HOME");
-		s.m_BtnCancel = Button("BtnCancel", root, s, "Close", "RESUME");
+		s.m_BtnOk = Button("BtnOk", root, s, "Close", ok);
+		s.m_BtnCancel = Button("BtnCancel", root, s, "Close", cancel);
 		s.m_BtnClose = Button("BtnClose", root, s, "Close", "X");
 		Button("BtnOurCompany", root, s, "Click_OUR_COMPANY", "MORE GAMES", root);
 		OtherApps(s, root);

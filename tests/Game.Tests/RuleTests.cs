@@ -117,4 +117,31 @@ public class RuleTests
 			w.Until(() => BallManager.Instance.balls != null && BallManager.Instance.balls.Any(b => b.gameObject.activeSelf && b.ownBody.velocity != Vector2.zero), 600, "volley fired again");
 		}
 	}
+
+	[Fact]
+	public void TheContinueCountdownHoldsWhileAPopupAsksAndRunsOnWhenItIsDeclined()
+	{
+		using (var w = new World(online: true))
+		{
+			w.InGame();
+			Net_ST.I.INVEN_GEM = 0;
+			GameJobTests.ToEndLine(w);
+			UILabel count = w.Get<UILabel>("Label_Count");
+			w.Step(70);
+			w.Press("Button_StarContinue");
+			string held = count.text;
+			w.Step(120);
+			Assert.Equal(held, count.text);
+			w.PressIn(w.GamePopup, "BtnCancel");
+			w.Step(70);
+			Assert.NotEqual(held, count.text);
+			w.Back();
+			held = count.text;
+			w.Step(120);
+			Assert.Equal(held, count.text);
+			w.PressIn(w.GamePopup, "BtnCancel");
+			w.Step(70);
+			Assert.NotEqual(held, count.text);
+		}
+	}
 }

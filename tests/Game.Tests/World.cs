@@ -116,6 +116,9 @@ public sealed class World : IDisposable
 
 	public GameObject TopPopup { get { Transform p = Menu.m_PopupParent.transform; return p.childCount == 0 ? null : p.GetChild(p.childCount - 1).gameObject; } }
 
+	/// <summary>The newest popup over the game (last child of the in-game PopupParent).</summary>
+	public GameObject GamePopup { get { Transform p = UnityEngine.Object.FindObjectOfType<PopupParent>().transform; return p.childCount == 0 ? null : p.GetChild(p.childCount - 1).gameObject; } }
+
 	/// <summary>Runs the start-up flow to READY_TOUCH, accepting each popup it opens.</summary>
 	public void ToReady()
 	{

@@ -352,10 +352,10 @@ public class GameJobTests
 			Assert.True(music.isPlaying && music.loop);
 			STD.I.OPTION_BGM = false;
 			w.Step();
-			Assert.False(music.enabled);
+			Assert.False(music.isPlaying);
 			STD.I.OPTION_BGM = true;
 			w.Step();
-			Assert.True(music.enabled);
+			Assert.True(music.isPlaying);
 		}
 	}
 

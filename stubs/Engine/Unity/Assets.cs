@@ -55,8 +55,12 @@ namespace UnityEngine
 		public int playCount;
 		bool playing;
 
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; playCount++; }
+		public bool playOnAwake = true;
+
+		// A disabled source is silent, and enabling one that plays on awake starts it, as in Unity.
+		public bool isPlaying { get { return playing && isActiveAndEnabled; } }
+		public void Play() { if (!isActiveAndEnabled) return; playing = true; playCount++; }
+		internal override void OnEnabled() { if (playOnAwake && clip != null) Play(); }
 		public void Stop() { playing = false; }
 	}
 

@@ -185,8 +185,10 @@ namespace UnityEngine
 				MonoBehaviour mb = this as MonoBehaviour;
 				if (mb != null && mGameObject != null && mGameObject.activeInHierarchy && mb.awoken && !destroyed)
 					Runtime.EnabledChanged(mb, value);
+				if (value && isActiveAndEnabled) OnEnabled();
 			}
 		}
+		internal virtual void OnEnabled() { }
 		public bool isActiveAndEnabled { get { return mEnabled && !destroyed && mGameObject != null && mGameObject.activeInHierarchy; } }
 	}
 

@@ -144,4 +144,40 @@ public class RuleTests
 			Assert.NotEqual(held, count.text);
 		}
 	}
+
+	[Fact]
+	public void AnOnlineGameOverAsksForANickAndRanksTheStageReached()
+	{
+		using (var w = new World(online: true))
+		{
+			w.InGame();
+			GameJobTests.ToEndLine(w);
+			int stage = BlockManager.Instance.stage;
+			w.Until(() => w.Find("Input") != null, 900, "nickname popup");
+			w.Step(30);
+			w.Find("Input").GetComponent<UIInput>().value = "Ace";
+			w.Press("BtnOk");
+			w.Until(() => w.Find("Label_MyPoint") != null && w.Get<UILabel>("Label_MyPoint").text == stage.ToString(), 900, "ranked");
+			Assert.Equal("1", w.Get<UILabel>("Label_MyRank").text);
+			Assert.Equal("Ace", w.Get<UILabel>("Label_MyNick").text);
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyClosesTheTopPopupThroughItsCancel()
+	{
+		using (var w = new World())
+		{
+			w.ToReady();
+			w.Press("Show_SandMail");
+			w.Step(30);
+			w.Back();
+			w.Until(() => w.MenuPopups == 0, 120, "text popup closed");
+			w.Back();
+			w.Step(30);
+			w.Back();
+			w.Until(() => w.MenuPopups == 0, 120, "exit popup closed");
+			Assert.False(EngineHost.QuitRequested);
+		}
+	}
 }

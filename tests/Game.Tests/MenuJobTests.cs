@@ -85,10 +85,7 @@ public class MenuJobTests
 	static void SetNick(World w, string nick)
 	{
 		w.Press("Show_Ranking");
-		w.Until(() => w.Find("Input") != null, 600, "nickname popup");
-		w.Step(30);
-		w.Find("Input").GetComponent<UIInput>().value = nick;
-		w.Press("BtnOk");
+		w.Enter(nick);
 	}
 
 	[Fact]
@@ -163,9 +160,7 @@ public class MenuJobTests
 		using (var w = Ready())
 		{
 			w.Press("Show_SandMail");
-			w.Step(30);
-			w.Find("Input").GetComponent<UIInput>().value = "more levels please";
-			w.Press("BtnOk");
+			w.Enter("more levels please");
 			Until(w, () => w.Server.AdminMails.Count == 1 && w.TopPopup != null && w.TopPopup.name.StartsWith("PopupOk"), "mail sent");
 			Assert.Contains("more levels please", w.Server.AdminMails[0]);
 		}

@@ -44,9 +44,7 @@ public class RuleTests
 		{
 			a.ToReady();
 			a.Press("Show_Ranking");
-			a.Step(30);
-			a.Find("Input").GetComponent<UIInput>().value = "Robin";
-			a.Press("BtnOk");
+			a.Enter("Robin");
 			a.Until(() => STD.I.m_myNick == "Robin", 600, "first nick");
 			using (var b = new World(serverOf: a))
 			{
@@ -55,9 +53,7 @@ public class RuleTests
 				b.Press("Show_Ranking");
 				foreach (string nick in new[] { "Robin", "admin", "x" })
 				{
-					b.Step(60);
-					b.Find("Input").GetComponent<UIInput>().value = nick;
-					b.Press("BtnOk");
+					b.Enter(nick);
 					b.Step(60);
 					Assert.Equal("", STD.I.m_myNick);
 					Assert.Equal(1, b.MenuPopups);
@@ -153,10 +149,7 @@ public class RuleTests
 			w.InGame();
 			GameJobTests.ToEndLine(w);
 			int stage = BlockManager.Instance.stage;
-			w.Until(() => w.Find("Input") != null, 900, "nickname popup");
-			w.Step(30);
-			w.Find("Input").GetComponent<UIInput>().value = "Ace";
-			w.Press("BtnOk");
+			w.Enter("Ace");
 			w.Until(() => w.Find("Label_MyPoint") != null && w.Get<UILabel>("Label_MyPoint").text == stage.ToString(), 900, "ranked");
 			Assert.Equal("1", w.Get<UILabel>("Label_MyRank").text);
 			Assert.Equal("Ace", w.Get<UILabel>("Label_MyNick").text);

@@ -98,6 +98,15 @@ public sealed class World : IDisposable
 		Step(2);
 	}
 
+	/// <summary>Types into the text popup once it is ready, and presses its OK.</summary>
+	public void Enter(string text)
+	{
+		Until(() => Find("Input") != null, 900, "text popup");
+		Step(30);
+		Find("Input").GetComponent<UIInput>().value = text;
+		Press("BtnOk");
+	}
+
 	/// <summary>Presses the first of the buttons that the popup shows.</summary>
 	public bool PressIn(GameObject popup, params string[] buttons)
 	{

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the scene managers. Instance is the T in the loaded scene, or a new GameObject
-/// carrying T when there is none; it is looked up again once the cached one was destroyed.
+/// carrying T, kept across scene loads, when there is none; it is looked up again once the
+/// cached one was destroyed.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -19,6 +20,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 				{
 					GameObject go = new GameObject(typeof(T).Name);
 					instance = go.AddComponent<T>();
+					DontDestroyOnLoad(go);
 				}
 			}
 			return instance;

@@ -303,6 +303,8 @@ public class GameJobTests
 			w.Step(20);
 			w.PressIn(w.GamePopup, "BtnOk");
 			w.Until(() => SceneController.GetInstance().CurrentScene == SceneController.SceneList.MainMenu && w.Find("Show_Tutorial") != null, 120, "home");
+			w.InGame(); // waits for the turn the volley cut short at HOME ends
+			Assert.Equal(2, Stage);
 		}
 	}
 
@@ -356,6 +358,14 @@ public class GameJobTests
 			STD.I.OPTION_BGM = true;
 			w.Step();
 			Assert.True(music.isPlaying);
+			w.Press("Button_Pause");
+			w.Step(20);
+			w.PressIn(w.GamePopup, "BtnOk"); // HOME loads the scene again
+			w.Until(() => w.Find("Background") != null, 120, "home");
+			w.Step();
+			Assert.Equal("bg_2.spb", w.Get<MainBGUI>("Background").main.m_spriteFile);
+			w.InGame();
+			Assert.Equal("bg_ingame_2", w.Get<BGCollecter>("BackGround").paper.sprite.name);
 		}
 	}
 

@@ -145,7 +145,7 @@ public sealed class World : IDisposable
 	{
 		ToReady();
 		Press("Show_Tutorial");
-		Until(() => SceneController.GetInstance().CurrentScene == SceneController.SceneList.InGame
+		Until(() => !SceneController.IsLoading && SceneController.GetInstance().CurrentScene == SceneController.SceneList.InGame
 			&& BallManager.Instance.gameState == (int)DataManager.GameState.BeforeShoot && BlockManager.Instance.stage > 0, 1200, "round ready");
 	}
 

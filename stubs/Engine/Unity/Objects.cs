@@ -36,6 +36,9 @@ namespace UnityEngine
 			return (T)Runtime.Instantiate(original, parent, worldPositionStays);
 		}
 
+		/// <summary>The root GameObject (the callers pass one) outlives scene loads; EngineHost.Reset still destroys it.</summary>
+		public static void DontDestroyOnLoad(Object target) { ((GameObject)target).keptOnLoad = true; }
+
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			foreach (Component c in Runtime.SceneComponents(false))
@@ -55,6 +58,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool isAsset;
+		internal bool keptOnLoad;
 		bool mActive = true;
 		Transform mTransform;
 

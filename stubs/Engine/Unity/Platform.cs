@@ -306,7 +306,7 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene() { return new Scene { name = active }; }
 
-		/// <summary>At the end of the frame (at once outside a frame): destroy the scene's objects, then build the named one.</summary>
+		/// <summary>At the end of the frame (at once outside a frame): destroy the scene's objects but those kept by DontDestroyOnLoad, then build the named one.</summary>
 		public static void LoadScene(string sceneName)
 		{
 			if (sceneName == null || !scenes.ContainsKey(sceneName))
@@ -320,7 +320,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void LoadNow(string sceneName)
 		{
-			Runtime.DestroyScene();
+			Runtime.DestroyScene(false);
 			active = sceneName;
 			bool was = EngineHost.AssetMode;
 			EngineHost.AssetMode = false;

@@ -359,18 +359,18 @@ namespace UnityEngine
 			go.transform.Detach();
 		}
 
-		/// <summary>Destroys every scene object at once (scene load, EngineHost.Reset).</summary>
-		internal static void DestroyScene()
+		/// <summary>Destroys every scene object at once (scene load); with all (EngineHost.Reset), then those kept by DontDestroyOnLoad.</summary>
+		internal static void DestroyScene(bool all)
 		{
-			foreach (GameObject go in roots.ToArray()) DestroyNow(go);
-			roots.Clear();
+			foreach (GameObject go in roots.ToArray()) if (!go.keptOnLoad) DestroyNow(go);
+			if (all) foreach (GameObject go in roots.ToArray()) DestroyNow(go);
 			pendingDestroy.Clear();
 			FlushDestroys();
 		}
 
 		internal static void Clear()
 		{
-			DestroyScene();
+			DestroyScene(true);
 			behaviours.Clear(); colliders.Clear(); bodies.Clear();
 			startQueue.Clear(); coroutines.Clear(); pendingDestroy.Clear();
 			pendingScene = null;

@@ -171,6 +171,14 @@ public class GameJobTests
 			w.Restart();
 			w.InGame();
 			Assert.DoesNotContain(Active(FieldItemManager.Instance.itemCont), h => h.kind == 9);
+			// a ball of power 1 shot straight up through a beam-X item: each block of its row loses 1, once per pass
+			Blocks.CreateNewBlock(0, 0, 3, 9);
+			Blocks.CreateNewBlock(0, 6, 3, 9);
+			FieldItemManager.Instance.CreateNewHolder(1, 3, 3); // 1: g_FieldItem.BEAM_X, above the ball
+			ItemHolder beam = FieldItemManager.Instance.itemCont.Last();
+			w.Shoot(360, 900);
+			w.Until(() => beam.used, 600, "beam item passed");
+			Assert.Equal(new[] { 8, 8 }, Active(Blocks.blockCont).Where(h => h.mapY == 3).Select(h => h.Glood));
 		}
 	}
 

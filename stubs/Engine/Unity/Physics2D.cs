@@ -152,8 +152,7 @@ namespace UnityEngine
 				float r = circle.WorldRadius, depth;
 				if (!Overlap(c, r, other, out normal, out depth)) continue;
 				var pair = (circle as Collider2D, other);
-				bool was = touching.Contains(pair);
-				nowTouching.Add(pair);
+				bool was = !nowTouching.Add(pair) || touching.Contains(pair);
 				if (circle.isTrigger || other.isTrigger)
 				{
 					string msg = was ? "OnTriggerStay2D" : "OnTriggerEnter2D";

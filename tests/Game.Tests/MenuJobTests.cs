@@ -60,6 +60,36 @@ public class MenuJobTests
 	}
 
 	[Fact]
+	public void M3_LinkingAFacebookIdOfAnotherAccountSwitchesToItThroughTheLogo()
+	{
+		using (var a = Ready())
+		{
+			bool saved = false;
+			a.Menu.StartCoroutine(Net_ST.I.OFF_Save(new Dictionary<string, string> { { "gem", "500" } }, () => saved = true));
+			Until(a, () => saved, "gems saved");
+			a.Press("Show_Option");
+			a.Step(30);
+			a.Press("Button_Social");
+			Until(a, () => Net_ST.I.LOADTEXT("SOCIAL_ID", "") == "facebook_local_player", "facebook linked");
+			using (var b = new World(serverOf: a))
+			{
+				PlatformManager.LocalPlayerId = "another_player"; // a second device: its own game-service account
+				b.ToReady();
+				Assert.Equal(0, Net_ST.I.INVEN_GEM);
+				PlatformManager.LocalPlayerId = "local_player"; // signs in to the same Facebook account
+				b.Press("Show_Option");
+				b.Step(30);
+				b.Press("Button_Social");
+				Until(b, () => b.Find("BtnCancel") != null, "switch offer");
+				b.Press("BtnOk");
+				b.ToReady();
+				Assert.Equal("500", b.Get<UILabel>("Label_Gem").text);
+				Assert.Null(b.Find("Button_Social"));
+			}
+		}
+	}
+
+	[Fact]
 	public void M4_NotificationToggleSchedules28RemindersOrNone()
 	{
 		using (var w = Ready(false))

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public static class Program
 {
-	const string Help = "commands: step N | press NAME[/CHILD...] | drag X1 Y1 X2 Y2 | back | type NAME TEXT | screen | quit";
+	const string Help = "commands: step N | press NAME[/CHILD...] | drag X1 Y1 X2 Y2 [HOLD] | back | background SECONDS | type NAME TEXT | screen | quit";
 
 	public static int Main(string[] args)
 	{
@@ -87,7 +87,12 @@ public static class Program
 				}
 				break;
 			case "drag":
-				EngineHost.Drag(new Vector2(float.Parse(words[1]), float.Parse(words[2])), new Vector2(float.Parse(words[3]), float.Parse(words[4])));
+				EngineHost.Drag(new Vector2(float.Parse(words[1]), float.Parse(words[2])), new Vector2(float.Parse(words[3]), float.Parse(words[4])), words.Length > 5 ? int.Parse(words[5]) : 0);
+				break;
+			case "background":
+				EngineHost.ApplicationPause(true);
+				EngineHost.Step(int.Parse(words[1]) * 60);
+				EngineHost.ApplicationPause(false);
 				break;
 			case "back":
 				// The scripts see the back key one frame after it is released.

@@ -1,6 +1,6 @@
 // Stand-ins for the native device helpers: the share sheet (Device.ShareText) and local
 // notifications (NotificationManager). Nothing leaves the program: the share text and the
-// scheduled reminders are kept in public fields.
+// scheduled reminders are kept in public fields and logged.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,10 +49,12 @@ public static class NotificationManager
         n2.DelaySeconds = _delaySeconds;
         n2.Repeat = _repeat;
         Scheduled.Add(n2);
+        Debug.Log("[Device] reminder " + _id + ": " + _title + " - " + _message + " in " + _delaySeconds + " s");
     }
 
     public static void CancelAllLocalNotifications()
     {
         Scheduled.Clear();
+        Debug.Log("[Device] reminders cancelled");
     }
 }

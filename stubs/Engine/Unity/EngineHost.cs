@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		/// <summary>GameObjects created while true are assets (prefabs): outside the scene, never get messages, survive scene loads.</summary>
 		public static bool AssetMode;
-		public static readonly List<string> Log = new List<string>();
 		public static Action<string> OnLog;
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
@@ -18,13 +17,9 @@ namespace UnityEngine
 		public static void RegisterResource(string path, Object asset) { Resources.registered[path] = asset; }
 		public static void RegisterScene(string name, Action build) { SceneManager.scenes[name] = build; }
 
-		internal static void Write(string line)
-		{
-			lock (Log) Log.Add(line);
-			if (OnLog != null) OnLog(line);
-		}
+		internal static void Write(string line) { if (OnLog != null) OnLog(line); }
 
-		/// <summary>Destroys every scene object at once; clears input, logs, URLs, Quit, coroutines; Time back to 0. Keeps registrations.</summary>
+		/// <summary>Destroys every scene object at once; clears input, URLs, Quit, coroutines; Time back to 0. Keeps registrations.</summary>
 		public static void Reset()
 		{
 			AssetMode = false;
@@ -35,7 +30,6 @@ namespace UnityEngine
 			fixedTime = 0f;
 			Input.Reset();
 			Random.InitState(12345);
-			lock (Log) Log.Clear();
 			OpenedUrls.Clear();
 			QuitRequested = false;
 		}
@@ -100,14 +94,14 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>Press at from for one frame, move to `to` over moveFrames frames, release at to for one frame.</summary>
-		public static void Drag(Vector2 from, Vector2 to, int moveFrames = 10)
+		/// <summary>Press at from for one frame, move to `to` over 10 frames, hold there holdFrames frames, release at to for one frame.</summary>
+		public static void Drag(Vector2 from, Vector2 to, int holdFrames = 0)
 		{
 			SetPointer(from, true);
 			Step();
-			for (int i = 1; i <= moveFrames; i++)
+			for (int i = 1; i <= 10 + holdFrames; i++)
 			{
-				SetPointer(Vector2.Lerp(from, to, (float)i / moveFrames), true);
+				SetPointer(Vector2.Lerp(from, to, i / 10f), true);
 				Step();
 			}
 			SetPointer(to, false);

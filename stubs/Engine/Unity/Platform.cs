@@ -32,13 +32,13 @@ namespace UnityEngine
 		public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 
-		/// <summary>Recorded in EngineHost.OpenedUrls.</summary>
-		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }
+		/// <summary>Recorded in EngineHost.OpenedUrls and logged.</summary>
+		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); Debug.Log("[Device] open: " + url); }
 		/// <summary>Sets EngineHost.QuitRequested.</summary>
 		public static void Quit() { EngineHost.QuitRequested = true; }
 	}
 
-	/// <summary>Each line goes to EngineHost.Log and EngineHost.OnLog; warnings and errors are prefixed.</summary>
+	/// <summary>Each line goes to EngineHost.OnLog; warnings and errors are prefixed.</summary>
 	public static class Debug
 	{
 		public static bool isDebugBuild = false;

@@ -48,7 +48,7 @@ public class BuildSettings
 {
 	public PublisherType PublisherType = PublisherType.Pelnono;
 	public string ShareLink = GlobalDefines.g_ShareLink;
-	public string ProductName = "BrickMania";
+	public string ProductName = "YOUR_PRODUCT_NAME";
 	public int ApkVersion_GOOGLE = 1;
 	public int ApkVersion_APPLE = 1;
 

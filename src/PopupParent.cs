@@ -52,7 +52,7 @@ public class PopupParent : MonoBehaviour, MonoBehaviour_Event
 
 	public void PausePopupOk()
 	{
-		GameObject _go = STM.I.PopupOk(this, transform, "일시 정지", "게임이 일시 정지 되었습니다.", "CallBack", "ok_일시정지취소");
+		GameObject _go = STM.I.PopupOk(this, transform, "일시 정지", "CallBack", "ok_일시정지취소");
 		_go.layer = LayerMask.NameToLayer("UI");
 	}
 

@@ -21,7 +21,7 @@ public static class G
 		if (m_platform == null) m_platform = new PlatformManager();
 		if (m_store == null) m_store = new StoreManager();
 		if (m_eventSystem == null) m_eventSystem = new EventSystemManager();
-		if (m_tapjoy == null) m_tapjoy = new TapjoyManager(m_eventSystem);
+		if (m_tapjoy == null) m_tapjoy = new TapjoyManager();
 		if (m_resourceManager == null) m_resourceManager = new ResourceManager();
 		if (m_buildSettings == null) m_buildSettings = new BuildSettings();
 	}

@@ -11,21 +11,16 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	/// <summary>One argument: obj's field/property named `field`; obj itself when field is empty; else value.</summary>
+	/// <summary>One argument: obj's field/property named `field`; obj itself when field is empty; null without obj.</summary>
 	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
 		public string field;
-		[NonSerialized] public object value;
-
-		public Parameter() { }
-		public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
-		public Parameter(object value) { this.value = value; }
 
 		internal object Get()
 		{
-			if (obj == null) return value;
+			if (obj == null) return null;
 			if (string.IsNullOrEmpty(field)) return obj;
 			for (Type t = obj.GetType(); t != null; t = t.BaseType)
 			{
@@ -35,7 +30,7 @@ public class EventDelegate
 				PropertyInfo pi = t.GetProperty(field, f);
 				if (pi != null) return pi.GetValue(obj);
 			}
-			return value;
+			return null;
 		}
 	}
 
@@ -43,8 +38,6 @@ public class EventDelegate
 	[SerializeField] string mMethodName;
 	[SerializeField] Parameter[] mParameters;
 	Callback mCallback;
-
-	public EventDelegate() { }
 
 	/// <summary>A callback on a MonoBehaviour is kept as target + method name, so Instantiate remaps it.</summary>
 	public EventDelegate(Callback call)
@@ -64,10 +57,7 @@ public class EventDelegate
 		for (int i = 0; i < mParameters.Length; i++) mParameters[i] = new Parameter();
 	}
 
-	public MonoBehaviour target { get { return mTarget; } set { Set(value, mMethodName); } }
-	public string methodName { get { return mMethodName; } set { Set(mTarget, value); } }
 	public Parameter[] parameters { get { return mParameters; } }
-	public bool isValid { get { return mCallback != null || (mTarget != null && Method != null); } }
 
 	MethodInfo Method
 	{
@@ -113,15 +103,8 @@ public class EventDelegate
 			if (list[i] != null) list[i].Execute();
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		EventDelegate d = new EventDelegate(callback);
-		list.Add(d);
-		return d;
-	}
 	public static void Add(List<EventDelegate> list, EventDelegate ev)
 	{
 		if (list != null && ev != null && !list.Contains(ev)) list.Add(ev);
 	}
-	public static void Set(List<EventDelegate> list, EventDelegate ev) { list.Clear(); Add(list, ev); }
 }

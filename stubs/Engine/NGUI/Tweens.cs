@@ -8,15 +8,14 @@ namespace AnimationOrTween
 }
 
 /// <summary>
-/// An enabled tween runs: after `delay`, each Update moves its factor by dt / duration (unscaled time when
-/// ignoreTimeScale) in its direction and applies the value; at the end it applies the final value, disables
+/// An enabled tween runs: after `delay`, each Update moves its factor by dt / duration (unscaled time)
+/// in its direction and applies the value; at the end it applies the final value, disables
 /// itself and runs onFinished.
 /// </summary>
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
 	public float delay;
-	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	float mFactor;
@@ -25,7 +24,6 @@ public abstract class UITweener : MonoBehaviour
 	float mDelayLeft;
 	internal readonly List<System.Action> finishHooks = new List<System.Action>();
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); Apply(mFactor); } }
 	public AnimationOrTween.Direction direction { get { return mForward ? AnimationOrTween.Direction.Forward : AnimationOrTween.Direction.Reverse; } }
 
 	protected abstract void Apply(float factor);
@@ -34,7 +32,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+		float dt = Time.unscaledDeltaTime;
 		if (!mStarted) { mStarted = true; mDelayLeft = delay; dt = 0f; }
 		if (mDelayLeft > 0f) { mDelayLeft -= dt; if (mDelayLeft > 0f) return; dt = -mDelayLeft; mDelayLeft = 0f; }
 		float step = duration > 0f ? dt / duration : 1f;
@@ -61,7 +59,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 	public void Play() { Play(true); }
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	/// <summary>Back to the start of the current direction, applied at once.</summary>
 	public void ResetToBeginning()
@@ -100,22 +97,20 @@ public class TweenPosition : UITweener
 }
 
 /// <summary>
-/// Play(forward) plays the tweens of tweenTarget (default: its own object; with includeChildren, also the active
-/// children's), forward when forward == (playDirection == Forward), and runs onFinished once they have all ended.
+/// Play(forward) plays the tweens of tweenTarget (default: its own object), forward when
+/// forward == (playDirection == Forward), and runs onFinished once they have all ended.
 /// playDirection Toggle flips each tween's current direction.
 /// </summary>
 public class UIPlayTween : MonoBehaviour
 {
 	public GameObject tweenTarget;
-	public bool includeChildren;
-	public bool resetOnPlay;
 	public AnimationOrTween.Direction playDirection = AnimationOrTween.Direction.Forward;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	public void Play(bool forward)
 	{
 		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
+		UITweener[] tweens = go.GetComponents<UITweener>();
 		int left = 0;
 		foreach (UITweener tw in tweens) if (tw.gameObject.activeInHierarchy) left++;
 		if (left == 0) { EventDelegate.Execute(onFinished); return; }
@@ -126,8 +121,7 @@ public class UIPlayTween : MonoBehaviour
 			bool fwd = playDirection == AnimationOrTween.Direction.Toggle ? tw.direction != AnimationOrTween.Direction.Forward
 				: forward == (playDirection == AnimationOrTween.Direction.Forward);
 			tw.finishHooks.Add(done);
-			if (resetOnPlay) { tw.Play(fwd); tw.ResetToBeginning(); }
-			else tw.Play(fwd);
+			tw.Play(fwd);
 		}
 	}
 }

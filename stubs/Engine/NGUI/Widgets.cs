@@ -9,7 +9,6 @@ public abstract class UIRect : MonoBehaviour
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative;
 		public int absolute;
 	}
 
@@ -35,19 +34,16 @@ public class UILabel : UIWidget
 {
 	public string text = "";
 	public int fontSize = 16;
-	public void ProcessText() { }
 	public void ProcessText(bool forceUpdate, bool shouldBeVisible) { }
 }
 
-public class UIBasicSprite : UIWidget { }
-
-public class UISprite : UIBasicSprite
+public class UISprite : UIWidget
 {
 	public string spriteName = "";
 	public UIAtlas atlas;
 }
 
-public class UITexture : UIBasicSprite
+public class UITexture : UIWidget
 {
 	public Texture mainTexture;
 }
@@ -76,12 +72,10 @@ public class UIButtonColor : UIWidgetContainer
 public class UIButton : UIButtonColor
 {
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	bool mIsEnabled = true;
-	public bool isEnabled { get { return enabled && mIsEnabled; } set { mIsEnabled = value; } }
 
 	void OnClick()
 	{
-		if (isEnabled) EventDelegate.Execute(onClick);
+		if (enabled) EventDelegate.Execute(onClick);
 	}
 }
 
@@ -119,12 +113,10 @@ public class UIToggle : UIWidgetContainer
 	}
 }
 
-/// <summary>Records the plays (playCount); there is no sound.</summary>
+/// <summary>There is no sound.</summary>
 public class UIPlaySound : MonoBehaviour
 {
-	public AudioClip audioClip;
-	public int playCount;
-	public void Play() { playCount++; }
+	public void Play() { }
 }
 
 /// <summary>No layout: the renderer is not rebuilt.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the ad mediation plug-in behind G.Ads (banner, interstitial and rewarded video).
-// No ad network here: each call is recorded, an ad "shows" for a few frames, and the outcome is
+// No ad network here: each call is logged, an ad "shows" for a few frames, and the outcome is
 // what the game would get from a finished ad. A test can make the next reward video fail.
 using System;
 using System.Collections;
@@ -37,42 +37,23 @@ public class AdsManager
 
 public class BannerAdManager
 {
-    public bool Started;            // Start() was called: the banner is up
-    public int HideRefs;            // SetViewStateRef(false) calls not yet undone by a (true) call
-
-    public bool Visible
-    {
-        get { return Started && HideRefs == 0; }
-    }
-
     public void Start()
     {
-        Started = true;
         Debug.Log("[Ads] banner shown");
     }
 
     public void SetViewStateRef(bool _show, BannerAdPositionType _position)
     {
-        if (_show)
-        {
-            if (HideRefs > 0) HideRefs--;
-        }
-        else
-        {
-            HideRefs++;
-        }
-        Debug.Log("[Ads] banner " + (Visible ? "visible" : "hidden"));
+        Debug.Log("[Ads] banner " + (_show ? "visible" : "hidden"));
     }
 }
 
 public class InterstitialAdManager
 {
     public const int ShowFrames = 30;                       // how long an ad stays up
-    public List<string> Shown = new List<string>();         // placement of each interstitial shown
 
     public IEnumerator ProcessShow(string _placement, Action<AdResult> _complete)
     {
-        Shown.Add(_placement);
         Debug.Log("[Ads] interstitial: " + _placement);
         for (int i = 0; i < ShowFrames; i++)
             yield return null;

@@ -8,12 +8,10 @@ using VoxelBusters.NativePlugins;
 
 public static class Device
 {
-    public static string LastShareTitle;
     public static string LastShareText;
 
     public static void ShareText(string _title, string _text)
     {
-        LastShareTitle = _title;
         LastShareText = _text;
         Debug.Log("[Device] share: " + _title + " - " + _text);
     }

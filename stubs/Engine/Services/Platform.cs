@@ -1,6 +1,6 @@
 // Stand-in for the sign-in and game-services plug-in behind G.Platform (Google Play Games,
 // Game Center, Facebook login). Sign-in always succeeds for a local player with a stable id;
-// achievements, leaderboard scores and the UIs asked for are kept in public fields.
+// achievements and leaderboard scores are logged, the UIs asked for are kept in a public field.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,21 +61,15 @@ public class PlatformManager
 
 public class GameServices
 {
-    public List<string> Achievements = new List<string>();                              // ids completed
-    public Dictionary<string, int> LeaderboardScores = new Dictionary<string, int>();   // last score reported per leaderboard
-    public List<string> UisShown = new List<string>();                                  // "achievements" or "leaderboard:<id>"
+    public List<string> UisShown = new List<string>();     // "achievements" or "leaderboard:<id>"
 
     public void SetAchievementComplete(string _id)
     {
-        if (Achievements.Contains(_id))
-            return;
-        Achievements.Add(_id);
         Debug.Log("[Platform] achievement: " + _id);
     }
 
     public void ReportLeaderboardScore(string _leaderboardId, int _score)
     {
-        LeaderboardScores[_leaderboardId] = _score;
         Debug.Log("[Platform] leaderboard " + _leaderboardId + ": " + _score);
     }
 

@@ -18,16 +18,7 @@ namespace UnityEngine
 		byte[] data;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-		public bool LoadImage(byte[] bytes)
-		{
-			data = bytes;
-			if (bytes != null && bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G')
-			{
-				width = (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
-				height = (bytes[20] << 24) | (bytes[21] << 16) | (bytes[22] << 8) | bytes[23];
-			}
-			return true;
-		}
+		public bool LoadImage(byte[] bytes) { data = bytes; return true; }
 		public byte[] EncodeToPNG() { return data ?? new byte[0]; }
 	}
 
@@ -35,8 +26,6 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public TextAsset() { }
-		public TextAsset(string text) { this.text = text; }
 		public string text { get; set; } = "";
 	}
 
@@ -46,21 +35,17 @@ namespace UnityEngine
 		public float length { get; set; } = 0.5f;
 	}
 
-	/// <summary>Plays nothing; counts the plays so a test can see them.</summary>
+	/// <summary>Plays nothing; isPlaying tells whether it would be playing.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1f;
-		public int playCount;
 		bool playing;
 
-		public bool playOnAwake = true;
-
-		// A disabled source is silent, and enabling one that plays on awake starts it, as in Unity.
+		// A disabled source is silent, and enabling one with a clip starts it (play on awake, as in Unity).
 		public bool isPlaying { get { return playing && isActiveAndEnabled; } }
-		public void Play() { if (!isActiveAndEnabled) return; playing = true; playCount++; }
-		internal override void OnEnabled() { if (playOnAwake && clip != null) Play(); }
+		public void Play() { if (!isActiveAndEnabled) return; playing = true; }
+		internal override void OnEnabled() { if (clip != null) Play(); }
 		public void Stop() { playing = false; }
 	}
 
@@ -97,7 +82,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public Color backgroundColor = Color.black;
 
 		/// <summary>The active camera tagged "MainCamera", else the first active camera.</summary>
@@ -125,14 +109,6 @@ namespace UnityEngine
 			float h = orthographicSize, w = h * aspect;
 			return new Vector3((position.x - c.x) / (2f * w) * Screen.width + Screen.width / 2f,
 				(position.y - c.y) / (2f * h) * Screen.height + Screen.height / 2f, position.z - c.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Vector3 c = transform.position;
-			float h = orthographicSize, w = h * aspect;
-			return new Vector3(c.x + (position.x - Screen.width / 2f) / Screen.width * 2f * w,
-				c.y + (position.y - Screen.height / 2f) / Screen.height * 2f * h, c.z + position.z);
 		}
 	}
 }

@@ -5,19 +5,17 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A dynamic body. gravityScale defaults to 0 here (Unity's default is 1): the game's scenes use no gravity.
+	/// A dynamic body, with no gravity here (the game's scenes use none; gravityScale is kept, not applied).
 	/// Sleep stops the body and drops its velocity; AddForce and WakeUp wake it.
 	/// </summary>
 	public class Rigidbody2D : Component
 	{
 		Vector2 mVelocity;
-		public float mass = 1f;
-		public float gravityScale = 0f;
-		public bool isKinematic;
+		public float gravityScale;
 		internal bool asleep;
 
 		public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; } }
-		public void AddForce(Vector2 force) { mVelocity += force / mass * Time.fixedDeltaTime; asleep = false; }
+		public void AddForce(Vector2 force) { mVelocity += force * Time.fixedDeltaTime; asleep = false; }
 		public void Sleep() { asleep = true; mVelocity = Vector2.zero; }
 		public void WakeUp() { asleep = false; }
 	}
@@ -31,7 +29,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 
 		public Rigidbody2D attachedRigidbody
 		{
@@ -48,7 +45,7 @@ namespace UnityEngine
 		internal bool Usable { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
 		internal Vector2 Center
 		{
-			get { Vector3 s = transform.lossyScale; return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y); }
+			get { return transform.position; }
 		}
 	}
 
@@ -79,7 +76,6 @@ namespace UnityEngine
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public float distance { get; internal set; }
 		public Vector2 normal { get; internal set; }
-		public Vector2 point { get; internal set; }
 	}
 
 	/// <summary>Layers: Default 0, TransparentFX 1, Ignore Raycast 2, Water 4, UI 5, Wall 8; -1 for other names.</summary>
@@ -91,13 +87,12 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Fixed steps of 0.02 s: each awake, non-kinematic body moves by its velocity in sub-steps no longer than half its
+	/// Fixed steps of 0.02 s: each awake body moves by its velocity in sub-steps no longer than half its
 	/// circle's radius; its circles bounce elastically off non-trigger colliders that have no moving body (circles and
 	/// axis-aligned boxes; rotation ignored), and overlaps with triggers send OnTriggerEnter2D then OnTriggerStay2D.
 	/// </summary>
 	public static class Physics2D
 	{
-		public static Vector2 gravity = new Vector2(0f, -9.81f);
 		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 		static HashSet<(Collider2D, Collider2D)> nowTouching = new HashSet<(Collider2D, Collider2D)>();
 
@@ -105,8 +100,7 @@ namespace UnityEngine
 
 		static bool IsStatic(Collider2D c)
 		{
-			Rigidbody2D b = c.attachedRigidbody;
-			return b == null || b.isKinematic;
+			return c.attachedRigidbody == null;
 		}
 
 		internal static void Step(float dt)
@@ -117,8 +111,7 @@ namespace UnityEngine
 				if (c.Usable && IsStatic(c)) statics.Add(c);
 			foreach (Rigidbody2D body in Runtime.bodies.ToArray())
 			{
-				if (body.destroyed || body.isKinematic || body.asleep || !body.gameObject.activeInHierarchy) continue;
-				if (body.gravityScale != 0f) body.velocity += gravity * body.gravityScale * dt;
+				if (body.destroyed || body.asleep || !body.gameObject.activeInHierarchy) continue;
 				List<CircleCollider2D> circles = new List<CircleCollider2D>();
 				foreach (CircleCollider2D c in body.GetComponentsInChildren<CircleCollider2D>())
 					if (c.Usable && c.attachedRigidbody == body) circles.Add(c);
@@ -133,12 +126,6 @@ namespace UnityEngine
 					foreach (CircleCollider2D c in circles) Contacts(body, c, statics);
 				}
 			}
-			foreach ((Collider2D a, Collider2D b) in touching)
-				if (!nowTouching.Contains((a, b)) && a != null && b != null && (a.isTrigger || b.isTrigger))
-				{
-					Send(a.gameObject, "OnTriggerExit2D", b);
-					Send(b.gameObject, "OnTriggerExit2D", a);
-				}
 			HashSet<(Collider2D, Collider2D)> t = touching; touching = nowTouching; nowTouching = t;
 		}
 
@@ -229,8 +216,7 @@ namespace UnityEngine
 				float t; Vector2 n;
 				if (!Sweep(origin, radius, dir, col, out t, out n) || t > distance || t >= bestT) continue;
 				bestT = t;
-				Vector2 centroid = origin + dir * t;
-				best = new RaycastHit2D { collider = col, distance = t, normal = n, point = centroid - n * radius };
+				best = new RaycastHit2D { collider = col, distance = t, normal = n };
 			}
 			return best;
 		}

@@ -12,7 +12,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
 	public enum SystemLanguage
 	{
@@ -68,14 +68,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1 = 49, A = 97, Menu = 319 }
-
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
 		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
 	/// <summary>Set by EngineHost.SetPointer/PressKey; edges last one frame. Touch 0 follows the pointer while pressed.</summary>
@@ -89,15 +86,12 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return pointer; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
-		public static int touchCount { get { return held || down || up ? 1 : 0; } }
 		/// <summary>Touch 0 is the pointer (also when nothing is pressed, where a phone would throw).</summary>
 		public static Touch GetTouch(int index)
 		{
-			return new Touch { position = pointer, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : TouchPhase.Moved };
+			return new Touch { position = pointer };
 		}
 		public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 
 		internal static void BeginFrame()
 		{
@@ -118,7 +112,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class SystemInfo
@@ -169,9 +162,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Drop(key); S.ints[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { Drop(key); S.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Drop(key); S.strings[key] = value; Save(); }
-		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { Drop(key); Save(); }
-		public static void DeleteAll() { store = new Store(); loadedFrom = FilePath; Save(); }
 	}
 
 	/// <summary>
@@ -271,7 +261,6 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 		public override bool keepWaiting { get { return false; } }
-		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text
 		{
 			get

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal float resumeAt;
@@ -191,7 +190,7 @@ namespace UnityEngine
 					else
 					{
 						if (mb.awoken && mb.enabled) Message(mb, "OnDisable");
-						StopCoroutines(mb, null);
+						StopCoroutines(mb);
 					}
 				}
 		}
@@ -229,17 +228,17 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = mb, routine = routine };
+			Coroutine co = new Coroutine { owner = mb };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Advance(co);
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour mb, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner == (object)mb && (routine == null || co.routine == routine)) co.done = true;
+				if (co.owner == (object)mb) co.done = true;
 		}
 
 		static void Advance(Coroutine co)

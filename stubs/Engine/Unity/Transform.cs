@@ -21,7 +21,6 @@ namespace UnityEngine
 		internal void Attach(GameObject go) { mGameObject = go; }
 
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
-		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
 		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
 		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
 
@@ -54,7 +53,6 @@ namespace UnityEngine
 
 		/// <summary>Setting it keeps the world placement, as SetParent(p, true).</summary>
 		public Transform parent { get { return mParent; } set { SetParent(value, true); } }
-		public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }

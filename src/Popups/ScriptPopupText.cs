@@ -6,29 +6,15 @@ using UnityEngine;
 /// text. OK calls the sender's method with the return string, '|' and the typed text; Cancel and
 /// the back key close it without a call.
 /// </summary>
-public class ScriptPopupText : MonoBehaviour
+public class ScriptPopupText : ScriptPopupClosing
 {
-	public enum UI_STATE
-	{
-		CREATED,
-		READY_TOUCH,
-		CLOSE_ANI,
-		CLOSED
-	}
-
-	public ScriptPopupText.UI_STATE m_UI_SATATE = ScriptPopupText.UI_STATE.CREATED;
-
 	public GameObject m_titleLabel;
 
 	public GameObject m_textLabel;
 
 	public GameObject m_input;
 
-	public GameObject m_sprite_shadow;
-
 	public GameObject m_BtnOk;
-
-	public GameObject m_BtnCancel;
 
 	public string m_Ok_return;
 
@@ -53,29 +39,12 @@ public class ScriptPopupText : MonoBehaviour
 		this.m_input.GetComponent<UIInput>().value = _text;
 	}
 
-	private void Start()
-	{
-		this.m_UI_SATATE = ScriptPopupText.UI_STATE.CREATED;
-	}
-
-	private void Update()
-	{
-		if (this.m_UI_SATATE == ScriptPopupText.UI_STATE.CREATED && !this.m_sprite_shadow.GetComponent<TweenAlpha>().isActiveAndEnabled)
-		{
-			this.m_UI_SATATE = ScriptPopupText.UI_STATE.READY_TOUCH;
-		}
-		if (this.m_UI_SATATE == ScriptPopupText.UI_STATE.READY_TOUCH && STM.I.Is_PRESS_BACK(this))
-		{
-			this.m_BtnCancel.GetComponent<UIButton>().SendMessage("OnClick");
-		}
-	}
-
 	/// <summary>
 	/// The return value is built at the moment of the click, so the callback sees the typed text.
 	/// </summary>
 	public void Click_Ok()
 	{
-		if (this.m_UI_SATATE != ScriptPopupText.UI_STATE.READY_TOUCH)
+		if (this.m_UI_SATATE != ScriptPopupClosing.UI_STATE.READY_TOUCH)
 		{
 			return;
 		}
@@ -85,25 +54,5 @@ public class ScriptPopupText : MonoBehaviour
 			this.m_Ok_ED.Execute();
 		}
 		this.Close();
-	}
-
-	public void Close()
-	{
-		if (this.m_UI_SATATE != ScriptPopupText.UI_STATE.READY_TOUCH)
-		{
-			return;
-		}
-		this.m_UI_SATATE = ScriptPopupText.UI_STATE.CLOSE_ANI;
-		base.GetComponent<UIPlayTween>().Play(true);
-		Debug.Log("텍스트입력팝업 닫기 요청");
-	}
-
-	public void Closed()
-	{
-		if (this.m_sprite_shadow.GetComponent<UISprite>().alpha < 0.1f)
-		{
-			this.m_UI_SATATE = ScriptPopupText.UI_STATE.CLOSED;
-			UnityEngine.Object.Destroy(base.gameObject);
-		}
 	}
 }

@@ -124,7 +124,7 @@ public static partial class GameStart
 		s.m_input = Obj("Input", root, typeof(UILabel), typeof(UIInput));
 		s.m_input.GetComponent<UIInput>().label = s.m_input.GetComponent<UILabel>();
 		s.m_BtnOk = Button("BtnOk", root, s, "Click_Ok", "OK");
-		s.m_BtnCancel = Button("BtnCancel", root, s, "Close", "CANCEL");
+		Button("BtnCancel", root, s, "Close", "CANCEL");
 		return root;
 	}
 

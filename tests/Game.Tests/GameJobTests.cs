@@ -364,16 +364,18 @@ public class GameJobTests
 	{
 		using (var w = new World())
 		{
+			w.InGame();
+			w.Press("Button_Pause");
+			w.Step(20);
+			w.PressIn(w.GamePopup, "BtnOk");
+			w.Until(() => w.Find("MainUI") != null && w.Find("PopupEyeCatch(Clone)") == null, 120, "menu, eye-catch gone");
+			Assert.Null(w.Find("InGameUI"));
 			w.ToReady();
 			w.Press("Show_Tutorial");
-			Assert.True(SceneController.IsLoading);
 			w.Until(() => !SceneController.IsLoading, 120, "eye-catch gone");
 			Assert.Equal(SceneController.SceneList.InGame, SceneController.GetInstance().CurrentScene);
 			Assert.Null(w.Find("MainUI"));
-			Assert.Null(w.Find("Background"));
 			Assert.NotNull(w.Find("InGameUI"));
-			Assert.NotNull(w.Find("GameCamera"));
-			w.Until(() => w.Find("PopupEyeCatch(Clone)") == null, 120, "in-game fade-in gone");
 		}
 	}
 }

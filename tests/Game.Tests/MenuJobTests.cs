@@ -259,9 +259,10 @@ public class MenuJobTests
 		{
 			w.Press("Show_Mail");
 			w.Step(30);
-			Assert.Contains("MAIL", w.Screen);
-			w.PressIn(w.TopPopup, "BtnOk", "BtnClose");
-			Until(w, () => w.MenuPopups == 0, "closed");
+			GameObject popup = w.TopPopup;
+			Assert.Equal("MAIL", popup.transform.Find("Label_Title").GetComponent<UILabel>().text);
+			w.PressIn(popup, "BtnOk");
+			Until(w, () => popup == null && w.MenuPopups == 0, "closed");
 		}
 	}
 
@@ -270,6 +271,7 @@ public class MenuJobTests
 	{
 		using (var w = Ready())
 		{
+			Net_ST.I.INVEN_GEM += 25;
 			Until(w, () => w.Get<UILabel>("Label_Gem").text == Net_ST.I.INVEN_GEM.ToString(), "gem label");
 			w.Press("OpenShopPopup");
 			Until(w, () => w.Find("Show_VideoAd") != null, "shop");

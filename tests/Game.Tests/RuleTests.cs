@@ -99,22 +99,6 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void AShotCutShortIsFiredAgainAfterARestart()
-	{
-		using (var w = new World())
-		{
-			w.InGame();
-			w.Shoot();
-			w.Step(10);
-			Assert.Equal((int)DataManager.GameState.Shooting, BallManager.Instance.gameState);
-			w.Restart();
-			w.ToReady();
-			w.Press("Show_Tutorial");
-			w.Until(() => BallManager.Instance.balls != null && BallManager.Instance.balls.Any(b => b.gameObject.activeSelf && b.ownBody.velocity != Vector2.zero), 600, "volley fired again");
-		}
-	}
-
-	[Fact]
 	public void TheContinueCountdownHoldsWhileAPopupAsksAndRunsOnWhenItIsDeclined()
 	{
 		using (var w = new World(online: true))

@@ -28,12 +28,10 @@ public class ScheduledNotification
 
 public static class NotificationManager
 {
-    public static bool PermissionsRequested;
     public static List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();
 
     public static void RequestPermissions()
     {
-        PermissionsRequested = true;
     }
 
     public static void ScheduleLocalNotification(string _id, string _title, string _message, int _delaySeconds, IDictionary _userInfo, eNotificationRepeatInterval _repeat)

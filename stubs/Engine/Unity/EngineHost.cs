@@ -79,7 +79,7 @@ namespace UnityEngine
 			Input.held = down;
 		}
 
-		/// <summary>Input.GetKeyUp(key) (and GetKeyDown) is true during the next frame only.</summary>
+		/// <summary>Input.GetKeyUp(key) is true during the next frame only.</summary>
 		public static void PressKey(KeyCode key) { Input.pendingKeys.Add(key); }
 
 		/// <summary>The first active scene object with that name (depth-first, roots in order).</summary>
@@ -139,8 +139,8 @@ namespace UnityEngine
 		public static void Collide(GameObject a, GameObject b)
 		{
 			Collider2D ca = a.GetComponent<Collider2D>(), cb = b.GetComponent<Collider2D>();
-			Physics2D.Send(a, "OnCollisionEnter2D", new Collision2D { collider = cb, otherCollider = ca });
-			Physics2D.Send(b, "OnCollisionEnter2D", new Collision2D { collider = ca, otherCollider = cb });
+			Physics2D.Send(a, "OnCollisionEnter2D", new Collision2D { collider = cb });
+			Physics2D.Send(b, "OnCollisionEnter2D", new Collision2D { collider = ca });
 		}
 
 		/// <summary>Delivers OnTriggerEnter2D to both, each with the other's collider.</summary>

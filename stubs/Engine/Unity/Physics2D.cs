@@ -65,7 +65,6 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
@@ -152,8 +151,8 @@ namespace UnityEngine
 				if (vn < 0f) body.velocity = body.velocity - normal * (2f * vn);
 				if (!was)
 				{
-					Send(other.gameObject, "OnCollisionEnter2D", new Collision2D { collider = circle, otherCollider = other });
-					Send(circle.gameObject, "OnCollisionEnter2D", new Collision2D { collider = other, otherCollider = circle });
+					Send(other.gameObject, "OnCollisionEnter2D", new Collision2D { collider = circle });
+					Send(circle.gameObject, "OnCollisionEnter2D", new Collision2D { collider = other });
 				}
 			}
 		}

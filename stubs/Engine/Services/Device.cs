@@ -8,12 +8,10 @@ using VoxelBusters.NativePlugins;
 
 public static class Device
 {
-    public static string LastShareTitle;
     public static string LastShareText;
 
     public static void ShareText(string _title, string _text)
     {
-        LastShareTitle = _title;
         LastShareText = _text;
         Debug.Log("[Device] share: " + _title + " - " + _text);
     }
@@ -30,12 +28,10 @@ public class ScheduledNotification
 
 public static class NotificationManager
 {
-    public static bool PermissionsRequested;
     public static List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();
 
     public static void RequestPermissions()
     {
-        PermissionsRequested = true;
     }
 
     public static void ScheduleLocalNotification(string _id, string _title, string _message, int _delaySeconds, IDictionary _userInfo, eNotificationRepeatInterval _repeat)

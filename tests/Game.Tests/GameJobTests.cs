@@ -311,8 +311,9 @@ public class GameJobTests
 			w.Step(20);
 			w.PressIn(w.GamePopup, "BtnOk");
 			w.Until(() => SceneController.GetInstance().CurrentScene == SceneController.SceneList.MainMenu && w.Find("Show_Tutorial") != null, 120, "home");
-			w.InGame(); // waits for the turn the volley cut short at HOME ends
-			Assert.Equal(2, Stage);
+			w.ToReady();
+			w.Press("Show_Tutorial");
+			w.Until(() => !SceneController.IsLoading && Ball.transform.localPosition.y > 50, 300, "the volley cut short at HOME fired again");
 		}
 	}
 

@@ -382,7 +382,7 @@ public static partial class GameStart
 	{
 		GameObject go = Renderer(name, (GameObject)null).gameObject;
 		go.tag = "Ball";
-		go.AddComponent<Rigidbody2D>().gravityScale = 0f;
+		go.AddComponent<Rigidbody2D>();
 		go.AddComponent<CircleCollider2D>().radius = 0.33f;
 		Broker b = (Broker)go.AddComponent(broker);
 		b.kind = kind;

@@ -5,13 +5,12 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A dynamic body, with no gravity here (the game's scenes use none; gravityScale is kept, not applied).
+	/// A dynamic body, with no gravity here (the game's scenes use none).
 	/// Sleep stops the body and drops its velocity; AddForce and WakeUp wake it.
 	/// </summary>
 	public class Rigidbody2D : Component
 	{
 		Vector2 mVelocity;
-		public float gravityScale;
 		internal bool asleep;
 
 		public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; } }

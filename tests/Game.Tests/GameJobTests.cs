@@ -307,9 +307,7 @@ public class GameJobTests
 			Assert.Equal(Shooting, Balls.gameState);
 			Assert.NotEqual(at, ball.localPosition);
 			w.Step(30);
-			w.Press("Button_Pause");
-			w.Step(20);
-			w.PressIn(w.GamePopup, "BtnOk");
+			w.Home();
 			w.Until(() => SceneController.GetInstance().CurrentScene == SceneController.SceneList.MainMenu && w.Find("Show_Tutorial") != null, 120, "home");
 			w.ToReady();
 			w.Press("Show_Tutorial");
@@ -367,9 +365,7 @@ public class GameJobTests
 			STD.I.OPTION_BGM = true;
 			w.Step();
 			Assert.True(music.isPlaying);
-			w.Press("Button_Pause");
-			w.Step(20);
-			w.PressIn(w.GamePopup, "BtnOk"); // HOME loads the scene again
+			w.Home(); // HOME loads the scene again
 			w.Until(() => w.Find("Background") != null, 120, "home");
 			w.Step();
 			Assert.Equal("bg_2.spb", w.Get<MainBGUI>("Background").main.m_spriteFile);
@@ -384,9 +380,7 @@ public class GameJobTests
 		using (var w = new World())
 		{
 			w.InGame();
-			w.Press("Button_Pause");
-			w.Step(20);
-			w.PressIn(w.GamePopup, "BtnOk");
+			w.Home();
 			w.Until(() => w.Find("MainUI") != null && w.Find("PopupEyeCatch(Clone)") == null, 120, "menu, eye-catch gone");
 			Assert.Null(w.Find("InGameUI"));
 			w.ToReady();

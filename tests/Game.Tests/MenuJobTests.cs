@@ -15,6 +15,14 @@ public class MenuJobTests
 
 	static void Until(World w, System.Func<bool> done, string what) { w.Until(done, 600, what); }
 
+	/// <summary>Saves one value of the account through the network layer, as the game's own saves do.</summary>
+	static void Save(World w, string key, string value)
+	{
+		bool saved = false;
+		w.Menu.StartCoroutine(Net_ST.I.OFF_Save(new Dictionary<string, string> { { key, value } }, () => saved = true));
+		Until(w, () => saved, key + " saved");
+	}
+
 	[Fact]
 	public void M1_StartupFlowJoinsLogsInAndReachesReadyTouch()
 	{
@@ -64,9 +72,7 @@ public class MenuJobTests
 	{
 		using (var a = Ready())
 		{
-			bool saved = false;
-			a.Menu.StartCoroutine(Net_ST.I.OFF_Save(new Dictionary<string, string> { { "gem", "500" } }, () => saved = true));
-			Until(a, () => saved, "gems saved");
+			Save(a, "gem", "500");
 			a.Press("Show_Option");
 			a.Step(30);
 			a.Press("Button_Social");
@@ -134,9 +140,7 @@ public class MenuJobTests
 	{
 		using (var w = Ready())
 		{
-			bool saved = false;
-			w.Menu.StartCoroutine(Net_ST.I.OFF_Save(new Dictionary<string, string> { { "score_week", "77" } }, () => saved = true));
-			w.Until(() => saved, 600, "score saved");
+			Save(w, "score_week", "77");
 			SetNick(w, "Robin");
 			w.Until(() => w.Get<UILabel>("Label_MyPoint").text == "77" && w.Get<UILabel>("Label_MyRank").text == "1", 600, "my rank row");
 		}
@@ -147,9 +151,7 @@ public class MenuJobTests
 	{
 		using (var w = Ready())
 		{
-			bool saved = false;
-			w.Menu.StartCoroutine(Net_ST.I.OFF_Save(new Dictionary<string, string> { { "gem", "500" } }, () => saved = true));
-			Until(w, () => saved, "gems saved");
+			Save(w, "gem", "500");
 			w.Press("Show_Shop");
 			Until(w, () => w.Find("Item_Break Five") != null, "item rows");
 			w.Step(30);

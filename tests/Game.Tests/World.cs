@@ -164,6 +164,14 @@ public sealed class World : IDisposable
 		Until(() => BlockManager.Instance.stage > stage && BallManager.Instance.gameState == (int)DataManager.GameState.BeforeShoot, 6000, "next turn");
 	}
 
+	/// <summary>In a round: Pause, then the pause popup's HOME.</summary>
+	public void Home()
+	{
+		Press("Button_Pause");
+		Step(20);
+		PressIn(GamePopup, "BtnOk");
+	}
+
 	public void Back() { EngineHost.PressKey(KeyCode.Escape); Step(3); }
 
 	public string Screen { get { return EngineHost.ScreenText(); } }

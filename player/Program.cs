@@ -90,9 +90,7 @@ public static class Program
 				EngineHost.Drag(new Vector2(float.Parse(words[1]), float.Parse(words[2])), new Vector2(float.Parse(words[3]), float.Parse(words[4])), words.Length > 5 ? int.Parse(words[5]) : 0);
 				break;
 			case "background":
-				EngineHost.ApplicationPause(true);
-				EngineHost.Step(int.Parse(words[1]) * 60);
-				EngineHost.ApplicationPause(false);
+				EngineHost.Background(float.Parse(words[1]));
 				break;
 			case "back":
 				// The scripts see the back key one frame after it is released.

@@ -76,8 +76,9 @@ public class BGCollecter : MonoBehaviour
 
         m_beforState = STD.I.OPTION_BGM;
 
-        // This checks the enabled state from before the change, then sets enabled to the new
-        // option.
+        // The source is enabled or disabled first: a disabled source can't play.
+        m_target.enabled = m_beforState;
+
         if (m_target.enabled)
         {
             m_target.Play();
@@ -87,8 +88,6 @@ public class BGCollecter : MonoBehaviour
         {
             m_target.Stop();
         }
-
-        m_target.enabled = m_beforState;
     }
 
     public void BGLotto()

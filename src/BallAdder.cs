@@ -36,6 +36,7 @@ public class BallAdder : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
+        moving = false;
     }
 
     public void MoveDown()
@@ -64,8 +65,8 @@ public class BallAdder : MonoBehaviour
     // 플레이어가 블럭에 도달했다면 블럭 추가 처리
     private void PlayerGetAdder()
     {
-        // Deactivating the object triggers OnDisable, which stops any move coroutine. OnEnable
-        // clears collected, so the pickup can be reused.
+        // Deactivating the object triggers OnDisable, which stops any move coroutine and clears
+        // moving. OnEnable clears collected, so the pickup can be reused.
         Singleton<BallManager>.Instance.BallIngre++;
 
         GameObject temp = Instantiate(effectSample);

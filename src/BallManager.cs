@@ -317,8 +317,8 @@ public class BallManager : Singleton<BallManager>
                 if (gameState == (int)
                     DataManager.GameState.Aiming)
                 {
-                    Vector3 touchP = new Vector3(Input.GetTouch(0).position.x,
-                            Input.GetTouch(0).position.y);
+                    Vector3 touchP = new Vector3(Input.mousePosition.x,
+                            Input.mousePosition.y);
                     Vector3 forceP = Catapult ? touchP - new Vector3(mouseStart.x, mouseStart.y) :
                         new Vector3(mouseStart.x, mouseStart.y) - touchP;
 

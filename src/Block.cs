@@ -74,10 +74,9 @@ public class Block : MonoBehaviour
 	}
 
 	public void InitGloodColor() {
-        // Counts above the stage use index g_BlockColorType; SetGloodColor clamps it to the last
-        // stepColor.
+        // Counts above the stage use index g_BlockColorType, at most the last stepColor.
         if (holder.Glood > (int)Singleton<BlockManager>.Instance.stage) {
-			spriteType = GlobalDefines.g_BlockColorType;
+			spriteType = Mathf.Clamp(GlobalDefines.g_BlockColorType, 0, Singleton<BlockManager>.Instance.stepColor.Length - 1);
 		}
 		else {
 			spriteType = holder.Glood % GlobalDefines.g_BlockColorType;

@@ -47,6 +47,7 @@ public class ItemHolder : MonoBehaviour
 
 	void OnDisable() {
 		StopAllCoroutines();
+		moving = false;
 	}
 
 	public void MovePos(int _xPos, int _yPos) {

@@ -60,8 +60,9 @@ public class MainBGUI : MonoBehaviour
 
 		m_beforState = STD.I.OPTION_BGM;
 
-		// Checks the old enabled state before it is updated, so Play runs when music goes off and
-		// Stop when it comes back on.
+		// The source is enabled or disabled first: a disabled source can't play.
+		m_target.enabled = m_beforState;
+
 		if (m_target.enabled)
 		{
 			m_target.Play();
@@ -71,8 +72,6 @@ public class MainBGUI : MonoBehaviour
 		{
 			m_target.Stop();
 		}
-
-		m_target.enabled = m_beforState;
 	}
 
 	void BGLotto()

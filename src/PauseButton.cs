@@ -8,6 +8,7 @@ public class PauseButton : MonoBehaviour
 
 	 bool losing;
 	 float losingTimer;
+	 float lostAt;
 
 	public void DoYourJob()
 	{
@@ -64,8 +65,9 @@ public class PauseButton : MonoBehaviour
 
 		if (pauseStatus)
 		{
-			// Starts timing the time in the background until focus returns.
+			// Starts timing the time in the background until focus returns; no frame runs there.
 			losing = true;
+			lostAt = Time.realtimeSinceStartup;
 			DoYourJob();
 		}
 	}
@@ -75,6 +77,11 @@ public class PauseButton : MonoBehaviour
 		if (Application.platform == RuntimePlatform.WindowsEditor)
 		{
 			return;
+		}
+
+		if (losing)
+		{
+			losingTimer = Time.realtimeSinceStartup - lostAt;
 		}
 
 		// After more than ten seconds away an interstitial is shown, unless the pause came from an

@@ -459,7 +459,7 @@ public class STM {
                 }
             }
 
-            WWW www = new WWW(STM.I.PATH_SA("table/" + _u8csv_fileName + ".u8csv"));
+            using WWW www = new WWW(STM.I.PATH_SA("table/" + _u8csv_fileName + ".u8csv"));
             // Busy-waits on the main thread until the read completes. This blocks the frame, and
             // the same applies in the two resource loaders below.
             while (!www.isDone) { }
@@ -482,7 +482,7 @@ public class STM {
 
     public string GetResource_String(string _filePath)
     { 
-        WWW www = new WWW(_filePath);
+        using WWW www = new WWW(_filePath);
         while (!www.isDone){ }
         
         return www.text;

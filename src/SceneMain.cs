@@ -883,6 +883,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event {
             // In the Windows editor the ad is skipped and the reward is granted directly.
             if (Application.platform == RuntimePlatform.WindowsEditor) {
                 StartCoroutine (Dec_Heart2_AD ());
+                Destroy (_loading);
             } else {
                 Debug.Log ("OnRewardVideoAdButtonClicked");
 

@@ -268,6 +268,7 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
         yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, _result));
         if(_result.IsError != Net_ST.QueueObj.TYPE.NONE) {
             Debug.LogError(string.Concat("네트워크 에러 mList : ", _result.m_netType, "[", _result.m_msg_sand, "]"));
+            Destroy(m_loading);
             StartLoad();
             yield break;
         }
@@ -288,6 +289,11 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
                     _result = new Net_ST.QueueObj();
                     Net_ST.I.Call_MailGet(this, m_rewardMailId);
                     yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, _result));
+                    if(_result.IsError != Net_ST.QueueObj.TYPE.NONE)
+                    {
+                        Debug.LogError(string.Concat("네트워크 에러 mGet : ", _result.m_netType, "[", _result.m_msg_sand, "]"));
+                        break;
+                    }
 
                     _result = new Net_ST.QueueObj();
                     Net_ST.I.Call_MailDel(this, m_rewardMailId);
@@ -497,6 +503,7 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
         {
             m_net_highscore = (int) Singleton<PlayerManager>.Instance.highscore;
         }
+        Singleton<PlayerManager>.Instance.highscore = m_net_highscore;
 
         Dictionary<string, string> netdata = new Dictionary<string, string>();
         netdata.Add("score_week", Singleton<PlayerManager>.Instance.highscore.ToString());

@@ -165,8 +165,8 @@ public class ScriptPopupPause : MonoBehaviour, MonoBehaviour_Event
 		}
 		if (this.m_UI_SATATE == ScriptPopupPause.UI_STATE.READY_TOUCH && STM.I.Is_PRESS_BACK(this))
 		{
-			// The back key acts as Cancel, not OK.
-			this.m_BtnCancel.GetComponent<UIButton>().SendMessage("OnClick");
+			// The back key acts as Cancel (Close where Cancel is hidden), not OK.
+			(this.m_BtnCancel.activeSelf ? this.m_BtnCancel : this.m_BtnClose).GetComponent<UIButton>().SendMessage("OnClick");
 		}
 	}
 
@@ -195,7 +195,8 @@ public class ScriptPopupPause : MonoBehaviour, MonoBehaviour_Event
 	private IEnumerator Check_List()
 	{
 		bool _is_new = false;
-		// When offline, no request is made and the last saved list is shown, which may be empty.
+		// When offline, no request is made and the last saved list is shown, which may be empty;
+		// so is it when the version request fails.
 		if (Net_ST.I.Get_State() == Net_ST.STATE.OFFLINE)
 		{
 			if (Debug.isDebugBuild)
@@ -212,7 +213,7 @@ public class ScriptPopupPause : MonoBehaviour, MonoBehaviour_Event
 			_result.m_msg_receive.NextToken();
 			string _ver_new = _result.m_msg_receive.NextToken();
 			string _ver_old = Net_ST.I.LOADTEXT("OFFERWALL_VER", string.Empty);
-			_is_new = (_ver_old != _ver_new);
+			_is_new = (_ver_old != _ver_new) && _result.IsError == Net_ST.QueueObj.TYPE.NONE;
 			if (_is_new)
 			{
 				string _storeType = string.Empty;
@@ -272,8 +273,8 @@ public class ScriptPopupPause : MonoBehaviour, MonoBehaviour_Event
 		}
 		this.m_dicRow.Clear();
 		this.m_dicRow.Add(this.m_item_rowObj.name, this.m_item_rowObj);
-		// The template stays hidden when the list is empty.
-		this.m_item_rowObj.SetActive(_max > 0);
+		// The template stays hidden; the rows are its clones.
+		this.m_item_rowObj.SetActive(false);
 		for (int _int = 0; _int < _max; _int++)
 		{
 			_msg.NextToken();

@@ -143,11 +143,19 @@ public class GameJobTests
 			w.InGame();
 			BallAdder adder = Active(Blocks.adderCont).Single();
 			int balls = Balls.BallIngre;
+			Blocks.WaveBlocks(); // touched while it slides a row down
+			w.Step();
 			EngineHost.Trigger(adder.gameObject, Ball);
 			w.Step();
 			Assert.Equal(balls + 1, Balls.BallIngre);
 			Assert.False(adder.gameObject.activeSelf);
 			Assert.Contains("plusBallMessage: +1", w.Screen);
+			// placed again, it moves with the rows: a roll-up lifts it one row
+			Blocks.CreateNewAdder(3, 4);
+			Blocks.CreateNewBlock(0, 0, 6, 5);
+			Blocks.BreakRollUp(1);
+			Assert.True(adder.gameObject.activeSelf);
+			Assert.Equal(3, adder.mapY);
 		}
 	}
 
@@ -179,6 +187,17 @@ public class GameJobTests
 			w.Shoot(360, 900);
 			w.Until(() => beam.used, 600, "beam item passed");
 			Assert.Equal(new[] { 8, 8 }, Active(Blocks.blockCont).Where(h => h.mapY == 3).Select(h => h.Glood));
+			// an item cleared by a roll-up while it slides down is reused and moves with the next wave
+			FieldItemManager.Instance.CreateNewHolder(2, 5, 0);
+			ItemHolder slid = FieldItemManager.Instance.itemCont.Last();
+			FieldItemManager.Instance.WaveItems();
+			w.Step();
+			Blocks.BreakRollUp(1);
+			Assert.False(slid.gameObject.activeSelf);
+			FieldItemManager.Instance.CreateNewHolder(2, 5, 4);
+			Assert.True(slid.gameObject.activeSelf);
+			FieldItemManager.Instance.WaveItems();
+			Assert.Equal(5, slid.mapY);
 		}
 	}
 
@@ -307,6 +326,8 @@ public class GameJobTests
 			Assert.Equal(Shooting, Balls.gameState);
 			Assert.NotEqual(at, ball.localPosition);
 			w.Step(30);
+			EngineHost.Background(12); // away mid-volley: the pause popup, and an interstitial on the way back
+			Assert.True(ADManager.Instance.AdShow);
 			w.Home();
 			w.Until(() => SceneController.GetInstance().CurrentScene == SceneController.SceneList.MainMenu && w.Find("Show_Tutorial") != null, 120, "home");
 			w.ToReady();

@@ -29,6 +29,11 @@ public class MenuJobTests
 		using (var w = new World(online: true))
 		{
 			Until(w, () => w.TopPopup != null && w.TopPopup.name.StartsWith("PopupBigBanner"), "notice");
+			w.Step(30);
+			w.PressIn(w.TopPopup, "BtnClose");
+			Until(w, () => w.TopPopup != null && w.TopPopup.name.StartsWith("PopupExit"), "recommended games");
+			w.Step(30);
+			Assert.False(w.TopPopup.GetComponent<ScriptPopupPause>().m_item_rowObj.activeSelf); // only the list's own rows show
 			w.ToReady();
 			Assert.True(Net_ST.I.IsConnect());
 			Assert.False(string.IsNullOrEmpty(Net_ST.I.LOADTEXT("LOGIN_UID", "")));
@@ -143,6 +148,14 @@ public class MenuJobTests
 			Save(w, "score_week", "77");
 			SetNick(w, "Robin");
 			w.Until(() => w.Get<UILabel>("Label_MyPoint").text == "77" && w.Get<UILabel>("Label_MyRank").text == "1", 600, "my rank row");
+			// the connection lost while the ranking checks its reward mails: the loading cover goes
+			w.Back();
+			w.ToReady();
+			EngineHost.Click("Show_Ranking");
+			Until(w, () => w.Find("PopupLoading(Clone)") != null, "reward check");
+			Net_ST.I.Exit();
+			w.Step(60);
+			Assert.Null(w.Find("PopupLoading(Clone)"));
 		}
 	}
 

@@ -125,9 +125,17 @@ namespace UnityEngine
 			return sb.ToString();
 		}
 
-		/// <summary>The app goes to (true) or comes back from (false) the background: to every active object,
-		/// OnApplicationFocus(false) then OnApplicationPause(true), or OnApplicationPause(false) then OnApplicationFocus(true).</summary>
-		public static void ApplicationPause(bool paused)
+		/// <summary>The app goes to the background, where no frame runs while the real time passes, and comes back.</summary>
+		public static void Background(float seconds)
+		{
+			ApplicationPause(true);
+			Time.realtimeSinceStartup += seconds;
+			ApplicationPause(false);
+		}
+
+		/// <summary>To every active object, OnApplicationFocus(false) then OnApplicationPause(true), or
+		/// OnApplicationPause(false) then OnApplicationFocus(true).</summary>
+		static void ApplicationPause(bool paused)
 		{
 			List<GameObject> all = Runtime.SceneObjects(false);
 			foreach (string message in paused ? new[] { "OnApplicationFocus", "OnApplicationPause" } : new[] { "OnApplicationPause", "OnApplicationFocus" })

@@ -53,16 +53,18 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; timeScale = 1f; frameCount = 0; }
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f; timeScale = 1f; frameCount = 0; }
 		internal static void Advance(float dt)
 		{
 			frameCount++;
 			unscaledDeltaTime = dt;
 			unscaledTime += dt;
+			realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
@@ -70,12 +72,7 @@ namespace UnityEngine
 
 	public enum KeyCode { Escape = 27 }
 
-	public struct Touch
-	{
-		public Vector2 position { get; set; }
-	}
-
-	/// <summary>Set by EngineHost.SetPointer/PressKey; edges last one frame. Touch 0 follows the pointer while pressed.</summary>
+	/// <summary>Set by EngineHost.SetPointer/PressKey; edges last one frame.</summary>
 	public static class Input
 	{
 		internal static Vector3 pointer;
@@ -86,11 +83,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return pointer; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		/// <summary>Touch 0 is the pointer (also when nothing is pressed, where a phone would throw).</summary>
-		public static Touch GetTouch(int index)
-		{
-			return new Touch { position = pointer };
-		}
 		public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
 
 		internal static void BeginFrame()

@@ -45,11 +45,6 @@ public class PauseButton : MonoBehaviour
 
 				Singleton<BallManager>.Instance.gameState = BallManager.GAME_STATE.ANIMATION_PLAY;
 			}
-
-		if (losing)
-		{
-			losingTimer += Time.deltaTime;
-		}
     }
 
 	void OnApplicationPause(bool pauseStatus)
